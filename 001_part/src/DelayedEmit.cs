@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class DelayedEmit : MonoBehaviour {
+    public GameObject FirstEffect;
+    public GameObject SecondEffect;
+    private bool bFirst = false, bSecond = false;
+
+    public float delay = 0.5f;
+    private GameObject FirstClone, SecondClone;
+
+	// Use this for initialization
+	void Start () {
+        // Both clones face the camera, so Camera.main must exist at Start.
+        FirstClone = Instantiate(FirstEffect, transform.position, Camera.main.transform.rotation) as GameObject;
+        SecondClone= Instantiate(SecondEffect, transform.position, Camera.main.transform.rotation) as GameObject;
+        FirstClone.particleEmitter.emit = true;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        // Once either clone is destroyed, no further emission is triggered.
+        if (FirstClone == null || SecondClone == null)
+        {
+            return;
+        }
+
+        if (!bFirst && Time.time == 0)
+        {
+            bFirst = true;
+            FirstClone.particleEmitter.emit = true;
+        }
+
+        // Time.time counts from game start, not from this object's Start.
+        if (!bSecond && Time.time > delay)
+        {
+            bSecond = true;
+            SecondClone.particleEmitter.emit = true;
+        }
+	}
+}

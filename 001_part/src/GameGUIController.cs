@@ -1,0 +1,60 @@
+using UnityEngine;
+
+public class GameGUIController : MonoBehaviour
+{
+	[System.NonSerialized] ALNavigationController _navigationController;
+	public iPhoneGeneration editorDeviceEmulation = iPhoneGeneration.iPhone3GS;
+	///////////////////////////////////////
+	// MONOBEHAVIOUR FUNCTIONS
+	///////////////////////////////////////
+	public void Start()
+	{
+		GameController.editorDeviceEmulation = editorDeviceEmulation;
+	}
+	
+	public void StartGame()
+	{
+		PlayerPrefs.SetString("TrackName",PlayerPrefs.GetString("Scene"));
+		GameController.Reset();
+		GameController.timeWhereGameplayStarted = Time.timeSinceLevelLoad;
+		ALViewController viewController = new HUDScreenController();
+		_navigationController = new ALNavigationController(this,viewController);
+		// The navigation controller is handed the view controller, so this local reference is
+		// released once it has been passed on.
+		viewController.Release();
+		Debug.Log("StartGame()");
+	}
+	
+	///////////////////////////////////////
+	// MAIN BEHAVIOR FUNCTIONS
+	///////////////////////////////////////
+	public void Update()
+	{
+		if(!(_navigationController == null))
+		{
+			_navigationController.Update();
+		}
+	}
+	
+	/// <summary>
+	/// OnApplicationPause dereferences _navigationController, so it assumes StartGame has already
+	/// run; if it has not, the field is still null.
+	/// </summary>
+	private void OnApplicationPause()
+	{
+		// Skipping when already paused stops a second options screen from being pushed on top of
+		// the first.
+		if (!GameController.paused)
+		{
+			GameController.Pause();
+			ALViewController viewController = new OptionsScreenController();
+			_navigationController.PushViewController(viewController);
+			viewController.Release();
+		}
+	}
+	
+	private void OnApplicationQuit()
+	{
+		PlayerPrefs.SetFloat("Time",Time.realtimeSinceStartup);
+	}
+}
