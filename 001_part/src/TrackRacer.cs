@@ -1733,6 +1733,7 @@ public class TrackRacer : MonoBehaviour
 					break;
 			}
 		}
+		UpdateBillboardStuff();
 	}
 
 	void UpdateBillboardStuff()
@@ -1779,9 +1780,9 @@ public class TrackRacer : MonoBehaviour
 			while(!displayedFinishLine && musicTimer >= nextBillboardEvent.EventTime - (initialEventPadding + initialEventPaddingOffsetBillboard))
 			{
 				// Select next event type.
-				if(nextPowerupEvent.EventKey >= billboardEventsStartKey && nextPowerupEvent.EventKey <= billboardEventsStopKey)
+				if(nextBillboardEvent.EventKey >= billboardEventsStartKey && nextBillboardEvent.EventKey <= billboardEventsStopKey)
 				{
-					nextBillboardEventIndex = nextPowerupEvent.EventKey - billboardEventsStartKey;
+					nextBillboardEventIndex = nextBillboardEvent.EventKey - billboardEventsStartKey;
 					if(BillboardObjects.Length > nextBillboardEventIndex)
 						BillboardObjects[nextBillboardEventIndex].active = false;
 				}
@@ -1790,13 +1791,13 @@ public class TrackRacer : MonoBehaviour
 				if(BillboardObjects.Length > nextBillboardEventIndex)
 				{
 					// Instant on/off
-					if(nextPowerupEvent.EventKey == billboardOnKey)
+					if(nextBillboardEvent.EventKey == billboardOnKey)
 						BillboardObjects[nextBillboardEventIndex].active = true;
-					if(nextPowerupEvent.EventKey == billboardOffKey)
+					if(nextBillboardEvent.EventKey == billboardOffKey)
 						BillboardObjects[nextBillboardEventIndex].active = false;
 					
 					// Fade on/off
-					if(nextPowerupEvent.EventKey == billboardFadeOnKey)
+					if(nextBillboardEvent.EventKey == billboardFadeOnKey)
 					{
 						BillboardObjects[nextBillboardEventIndex].active = true;
                         Color guiTextureColor = BillboardObjects[nextBillboardEventIndex].guiTexture.color;
@@ -1806,7 +1807,7 @@ public class TrackRacer : MonoBehaviour
 						billboardFadeIncrement = 0.01f;
 						billboardIsFading = true;
 					}
-					if(nextPowerupEvent.EventKey == billboardFadeOffKey)
+					if(nextBillboardEvent.EventKey == billboardFadeOffKey)
 					{
 						BillboardObjects[nextBillboardEventIndex].active = true;
 						billboardFadeValue = 1;
@@ -1815,7 +1816,7 @@ public class TrackRacer : MonoBehaviour
 					}
 					
 					// Slide in.
-					if(nextPowerupEvent.EventKey == billboardSlideLeftOnKey)
+					if(nextBillboardEvent.EventKey == billboardSlideLeftOnKey)
 					{
 						BillboardObjects[nextBillboardEventIndex].active = true;
                         Color guiTextureColor = BillboardObjects[nextBillboardEventIndex].guiTexture.color;
@@ -1827,7 +1828,7 @@ public class TrackRacer : MonoBehaviour
 						billboardIsSliding = true;
 					}
 					// Slide out.
-					if(nextPowerupEvent.EventKey == billboardSlideLeftOffKey)
+					if(nextBillboardEvent.EventKey == billboardSlideLeftOffKey)
 					{
 						BillboardObjects[nextBillboardEventIndex].active = true;
                         Color guiTextureColor = BillboardObjects[nextBillboardEventIndex].guiTexture.color;
@@ -1840,7 +1841,7 @@ public class TrackRacer : MonoBehaviour
 					}
 					
 					// Slide in from right side.
-					if(nextPowerupEvent.EventKey == billboardSlideRightOnKey)
+					if(nextBillboardEvent.EventKey == billboardSlideRightOnKey)
 					{
 						BillboardObjects[nextBillboardEventIndex].active = true;
                         Color guiTextureColor = BillboardObjects[nextBillboardEventIndex].guiTexture.color;
@@ -1852,7 +1853,7 @@ public class TrackRacer : MonoBehaviour
 						billboardIsSliding = true;
 					}
 					// Slide out.
-					if(nextPowerupEvent.EventKey == billboardSlideRightOffKey)
+					if(nextBillboardEvent.EventKey == billboardSlideRightOffKey)
 					{
 						BillboardObjects[nextBillboardEventIndex].active = true;
                         Color guiTextureColor = BillboardObjects[nextBillboardEventIndex].guiTexture.color;

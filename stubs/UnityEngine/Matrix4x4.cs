@@ -1,0 +1,125 @@
+// Stand-in for the Unity engine (UnityEngine.Matrix4x4): 4x4 matrix acting on column vectors (mRowCol); written from Unity's documented behaviour.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Matrix4x4 : IEquatable<Matrix4x4>
+	{
+		public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
+
+		public float this[int row, int col] { get => this[row + col * 4]; set => this[row + col * 4] = value; }
+		public float this[int i]
+		{
+			get
+			{
+				switch (i)
+				{
+					case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
+					case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
+					case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
+					case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
+					default: throw new IndexOutOfRangeException("Invalid matrix index!");
+				}
+			}
+			set
+			{
+				switch (i)
+				{
+					case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
+					case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
+					case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
+					case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
+					default: throw new IndexOutOfRangeException("Invalid matrix index!");
+				}
+			}
+		}
+
+		public static Matrix4x4 zero => new Matrix4x4();
+		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
+		public bool isIdentity => this == identity;
+
+		public Vector4 GetColumn(int c) => new Vector4(this[0, c], this[1, c], this[2, c], this[3, c]);
+		public Vector4 GetRow(int r) => new Vector4(this[r, 0], this[r, 1], this[r, 2], this[r, 3]);
+		public void SetColumn(int c, Vector4 v) { this[0, c] = v.x; this[1, c] = v.y; this[2, c] = v.z; this[3, c] = v.w; }
+		public void SetRow(int r, Vector4 v) { this[r, 0] = v.x; this[r, 1] = v.y; this[r, 2] = v.z; this[r, 3] = v.w; }
+
+		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+		{
+			var m = new Matrix4x4();
+			for (int r = 0; r < 4; r++)
+				for (int c = 0; c < 4; c++)
+					m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
+			return m;
+		}
+		public static Vector4 operator *(Matrix4x4 a, Vector4 v) => new Vector4(
+			a.m00 * v.x + a.m01 * v.y + a.m02 * v.z + a.m03 * v.w,
+			a.m10 * v.x + a.m11 * v.y + a.m12 * v.z + a.m13 * v.w,
+			a.m20 * v.x + a.m21 * v.y + a.m22 * v.z + a.m23 * v.w,
+			a.m30 * v.x + a.m31 * v.y + a.m32 * v.z + a.m33 * v.w);
+		public static bool operator ==(Matrix4x4 a, Matrix4x4 b) { for (int i = 0; i < 16; i++) if (a[i] != b[i]) return false; return true; }
+		public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !(a == b);
+
+		public Vector3 MultiplyPoint(Vector3 v)
+		{
+			Vector3 p = MultiplyPoint3x4(v);
+			float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
+			return w == 0f || w == 1f ? p : p / w;
+		}
+		public Vector3 MultiplyPoint3x4(Vector3 v) => new Vector3(
+			m00 * v.x + m01 * v.y + m02 * v.z + m03,
+			m10 * v.x + m11 * v.y + m12 * v.z + m13,
+			m20 * v.x + m21 * v.y + m22 * v.z + m23);
+		public Vector3 MultiplyVector(Vector3 v) => new Vector3(
+			m00 * v.x + m01 * v.y + m02 * v.z,
+			m10 * v.x + m11 * v.y + m12 * v.z,
+			m20 * v.x + m21 * v.y + m22 * v.z);
+
+		public static Matrix4x4 Scale(Vector3 s) => new Matrix4x4 { m00 = s.x, m11 = s.y, m22 = s.z, m33 = 1 };
+		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+		{
+			Vector3 r = q * new Vector3(s.x, 0, 0), u = q * new Vector3(0, s.y, 0), f = q * new Vector3(0, 0, s.z);
+			return new Matrix4x4
+			{
+				m00 = r.x, m10 = r.y, m20 = r.z, m01 = u.x, m11 = u.y, m21 = u.z, m02 = f.x, m12 = f.y, m22 = f.z,
+				m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1
+			};
+		}
+		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
+
+		public Matrix4x4 transpose { get { var m = new Matrix4x4(); for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) m[r, c] = this[c, r]; return m; } }
+
+		public Matrix4x4 inverse => Inverse(this);
+		public static Matrix4x4 Inverse(Matrix4x4 m)
+		{
+			// Gauss-Jordan elimination with partial pivoting, in double precision
+			var a = new double[4, 8];
+			for (int r = 0; r < 4; r++) { for (int c = 0; c < 4; c++) a[r, c] = m[r, c]; a[r, 4 + r] = 1; }
+			for (int c = 0; c < 4; c++)
+			{
+				int p = c; for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
+				if (Math.Abs(a[p, c]) < 1e-12) return zero;
+				if (p != c) for (int k = 0; k < 8; k++) { var t = a[c, k]; a[c, k] = a[p, k]; a[p, k] = t; }
+				double d = a[c, c]; for (int k = 0; k < 8; k++) a[c, k] /= d;
+				for (int r = 0; r < 4; r++)
+				{
+					if (r == c || a[r, c] == 0) continue;
+					double f = a[r, c]; for (int k = 0; k < 8; k++) a[r, k] -= f * a[c, k];
+				}
+			}
+			var o = new Matrix4x4();
+			for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) o[r, c] = (float)a[r, 4 + c];
+			return o;
+		}
+
+		public bool Equals(Matrix4x4 o) => this == o;
+		public override bool Equals(object o) => o is Matrix4x4 m && this == m;
+		public override int GetHashCode() => GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
+		public override string ToString()
+		{
+			var ci = CultureInfo.InvariantCulture; var sb = new System.Text.StringBuilder();
+			for (int r = 0; r < 4; r++) sb.AppendFormat(ci, "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n", this[r, 0], this[r, 1], this[r, 2], this[r, 3]);
+			return sb.ToString();
+		}
+	}
+}

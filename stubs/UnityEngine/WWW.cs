@@ -1,0 +1,116 @@
+// Stand-in for the Unity engine (UnityEngine.WWW): file: URLs read the file; http(s): a real request on a background task (GET, or POST of a WWWForm).
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public sealed class WWW : IPending, IDisposable
+	{
+		static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		readonly CancellationTokenSource _cancel = new CancellationTokenSource();
+		volatile bool _done;
+		byte[] _bytes = new byte[0];
+		string _error;
+		AssetBundle _bundle;
+
+		public string url { get; }
+
+		public WWW(string url) : this(url, null) { }
+		public WWW(string url, WWWForm form)
+		{
+			this.url = url ?? "";
+			string u = this.url;
+			if (u.StartsWith("file:", StringComparison.OrdinalIgnoreCase)) ReadFile(FilePath(u));
+			else if (u.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || u.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) Task.Run(() => Fetch(u, form));
+			else if (u.StartsWith("jar:", StringComparison.OrdinalIgnoreCase)) Finish(null, "Couldn't open file " + u);
+			else if (u.Length > 0 && (u[0] == '/' || File.Exists(u))) ReadFile(u);
+			else Finish(null, "Unsupported URL: " + u);
+		}
+
+		static string FilePath(string u)
+		{
+			string p = u.Substring(5);
+			if (p.StartsWith("//")) p = p.Substring(2);
+			if (!File.Exists(p) && p.Contains("%")) { string d = Uri.UnescapeDataString(p); if (File.Exists(d)) p = d; }
+			return p;
+		}
+
+		void ReadFile(string path)
+		{
+			if (File.Exists(path)) Finish(File.ReadAllBytes(path), null);
+			else Finish(null, "Couldn't open file " + path);
+		}
+
+		async Task Fetch(string u, WWWForm form)
+		{
+			try
+			{
+				HttpResponseMessage resp;
+				if (form != null)
+				{
+					var content = new ByteArrayContent(form.data);
+					content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
+					resp = await Http.PostAsync(u, content, _cancel.Token);
+				}
+				else resp = await Http.GetAsync(u, _cancel.Token);
+				using (resp)
+				{
+					byte[] body = await resp.Content.ReadAsByteArrayAsync(_cancel.Token);
+					Finish(body, resp.IsSuccessStatusCode ? null : ((int)resp.StatusCode + " " + resp.ReasonPhrase).Trim());
+				}
+			}
+			catch (Exception e)
+			{
+				string msg = e is TaskCanceledException && !_cancel.IsCancellationRequested ? "Request timed out" : e.InnerException?.Message ?? e.Message;
+				Finish(null, string.IsNullOrEmpty(msg) ? "Couldn't connect to host" : msg);
+			}
+		}
+
+		void Finish(byte[] bytes, string error)
+		{
+			_bytes = bytes ?? new byte[0];
+			_error = error;
+			_done = true;
+		}
+
+		public bool isDone => _done;
+		public float progress => _done ? 1f : 0f;
+		public float uploadProgress => _done ? 1f : 0f;
+		public string error => _done ? _error : null;
+		public byte[] bytes => _done ? _bytes : new byte[0];
+		public string text
+		{
+			get
+			{
+				if (!_done) return "";
+				var b = _bytes; int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
+			}
+		}
+
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (_bundle != null || !_done || _error != null || _bytes.Length == 0) return _bundle;
+				try
+				{
+					string n = url; int q = n.IndexOfAny(new[] { '?', '#' }); if (q >= 0) n = n.Substring(0, q);
+					_bundle = AssetBundle.FromBytes(_bytes, Path.GetFileNameWithoutExtension(n));
+				}
+				catch (InvalidDataException) { Debug.LogError("The asset bundle '" + url + "' can't be loaded because it is not a valid asset bundle."); }
+				return _bundle;
+			}
+		}
+
+		public void Dispose()
+		{
+			if (!_done) { _cancel.Cancel(); Finish(null, "Aborted"); }
+			_bytes = new byte[0];
+		}
+	}
+}
