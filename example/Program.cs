@@ -68,43 +68,45 @@ public class Host
 		return index;
 	}
 
-	// Splits a command line into words; "double quotes" keep spaces (for object names).
-	static List<string> Words(string line)
+	// Splits a command line into words; "double quotes" keep spaces (for object names and keys).
+	// ends[i] is where word i ends in the line, so the raw text after it can be taken as typed.
+	static List<string> Words(string line, List<int> ends = null)
 	{
 		List<string> words = new List<string>();
 		int i = 0;
 		while (i < line.Length)
 		{
 			if (char.IsWhiteSpace(line[i])) { i++; continue; }
+			int end;
 			if (line[i] == '"')
 			{
-				int end = line.IndexOf('"', i + 1);
+				end = line.IndexOf('"', i + 1);
 				if (end < 0) end = line.Length;
 				words.Add(line.Substring(i + 1, end - i - 1));
-				i = end + 1;
+				end = Math.Min(end + 1, line.Length);
 			}
 			else
 			{
-				int end = i;
+				end = i;
 				while (end < line.Length && !char.IsWhiteSpace(line[end])) end++;
 				words.Add(line.Substring(i, end - i));
-				i = end;
 			}
+			if (ends != null) ends.Add(end);
+			i = end;
 		}
 		return words;
 	}
 
-	// The text after the first `skip` words, as typed.
+	// The text after the first `skip` words, as typed (a single quoted word loses its quotes).
 	static string Rest(string line, int skip)
 	{
-		string s = line.TrimStart();
-		for (int n = 0; n < skip; n++)
-		{
-			int sp = 0;
-			while (sp < s.Length && !char.IsWhiteSpace(s[sp])) sp++;
-			s = s.Substring(sp).TrimStart();
-		}
-		return s;
+		List<int> ends = new List<int>();
+		List<string> words = Words(line, ends);
+		if (words.Count <= skip)
+			return "";
+		if (words.Count == skip + 1)
+			return words[skip];
+		return line.Substring(ends[skip - 1]).Trim();
 	}
 
 	static float F(string s)
@@ -249,11 +251,8 @@ public class Host
 
 	void PrintPrefs()
 	{
-		PlayerPrefs.Save();
-		if (!string.IsNullOrEmpty(PlayerPrefs.FilePath) && File.Exists(PlayerPrefs.FilePath))
-			Out.Write(File.ReadAllText(PlayerPrefs.FilePath));
-		else
-			Out.WriteLine("(no prefs file)");
+		foreach (string entry in PlayerPrefs.Dump())
+			Out.WriteLine(entry);
 	}
 
 	void Quit()
@@ -309,6 +308,11 @@ public static class Program
 			}
 		}
 
+		if (script != null && !File.Exists(script))
+		{
+			Console.Error.WriteLine("no such script: " + script);
+			return 2;
+		}
 		try
 		{
 			host.Boot();
@@ -325,6 +329,9 @@ public static class Program
 			host.Run(line);
 		if (!host.Finished)
 			PlayerPrefs.Save();
+		// Simulated frames outrun the network: give requests still in flight (impressions) a moment
+		// to reach the server before the process ends, as a device would.
+		System.Threading.Thread.Sleep(300);
 		return 0;
 	}
 }

@@ -82,7 +82,9 @@ public static class Scenes
 
 		GameObject guiObj = new GameObject("StandardGUI");
 		Add<AudioSource>(guiObj);
-		Add<AudioController>(guiObj);
+		AudioController sounds = Add<AudioController>(guiObj);
+		// PlaySound(0) previews a new sound level, PlaySound(1) is every menu button.
+		sounds.sounds = new AudioClip[] { Resources.Load("Sounds/UI Start") as AudioClip, Resources.Load("Sounds/UI Click") as AudioClip };
 		StandardGUI gui = Add<StandardGUI>(guiObj);
 
 		GUISkin skin = Resources.Load("GUI/100percent/StandardSkin") as GUISkin;
@@ -165,14 +167,11 @@ public static class Scenes
 		Add<GameGUIController>(camObj);
 		Add<AudioSource>(Child(camObj, "Music Track 1"));
 
-		GUIText status = Add<GUIText>(Child(root, "Status Text"));
-		status.transform.position = new Vector3(0.5f, 0.5f, 1f);
-		GUIText shadow = Add<GUIText>(Child(root, "Status Text Shadow"));
-		shadow.transform.position = new Vector3(0.5f, 0.5f, 0f);
+		// The countdown texts: centred, each with its own font material (TrackRacer colours them apart).
+		StatusText(root, "Status Text", 1f);
+		StatusText(root, "Status Text Shadow", 0f);
 
-		GameObject sky = Child(root, "Skybox Sphere");
-		Add<MeshFilter>(sky);
-		Add<MeshRenderer>(sky);
+		Add<MeshRenderer>(Child(root, "Skybox Sphere"));	// LoadAsset sets its material
 
 		MultiplierEffect fx = Add<MultiplierEffect>(Child(root, "MultiplierFX"));
 		fx.fireworksParticles = new GameObject[]
@@ -189,12 +188,21 @@ public static class Scenes
 		pulse.scale = 2f;
 		pulse.pulseSize = 0.5f;
 		Add<LockTranslateOnly>(Child(root, "Locked Beacon"));
-		GameObject emitterObj = Child(root, "Delayed Emitter");
-		Add<ParticleEmitter>(emitterObj);
-		DelayedEmit delayed = Add<DelayedEmit>(emitterObj);
+		DelayedEmit delayed = Add<DelayedEmit>(Child(root, "Delayed Emitter"));
 		delayed.FirstEffect = Template("First Effect", true);
 		delayed.SecondEffect = Template("Second Effect", true);
 		delayed.delay = 0.5f;
+	}
+
+	static void StatusText(GameObject root, string name, float z)
+	{
+		GUIText text = Add<GUIText>(Child(root, name));
+		text.transform.position = new Vector3(0.5f, 0.5f, z);
+		text.anchor = TextAnchor.MiddleCenter;
+		text.alignment = TextAlignment.Center;
+		text.font = Resources.Load("_fonts/RussellSquare24") as Font;
+		text.material = text.font != null ? new Material(text.font.material) : new Material((Shader)null);
+		text.material.color = Color.white;
 	}
 
 	// ---------------------------------------------------------------- scenes 5, 6: plug-in test screens

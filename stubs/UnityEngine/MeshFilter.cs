@@ -9,7 +9,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (_mesh == null) return null;
+				if (_mesh == null) _mesh = new Mesh();
 				if (!ReferenceEquals(_mesh.instanceOwner, this))
 				{
 					var m = new Mesh(_mesh) { instanceOwner = this };

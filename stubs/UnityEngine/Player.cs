@@ -276,7 +276,7 @@ namespace UnityEngine
 			catch (Exception e) { Finish(co); Report(e); return; }
 			object y = co.routine.Current;
 			if (y is WaitForEndOfFrame) co.endOfFrame = true;
-			else if (y is IPending p) co.pending = p;
+			else if (y is IPending p) { co.pending = p; co.resumeFrame = Time.frameCount + 1; }
 			else if (y is Coroutine c) co.child = c;
 			else if (y is IEnumerator nested) co.child = StartCoroutine(co.owner, nested);
 			else co.resumeFrame = Time.frameCount + 1;
@@ -293,7 +293,7 @@ namespace UnityEngine
 		{
 			if (co.endOfFrame) return false;
 			if (co.child != null) return co.child.done;
-			if (co.pending != null) return co.pending.isDone;
+			if (co.pending != null) return co.pending.isDone && Time.frameCount >= co.resumeFrame;
 			return Time.frameCount >= co.resumeFrame;
 		}
 
