@@ -51,7 +51,7 @@ public static class Scenes
 	{
 		GameObject go = new GameObject(name);
 		if (withEmitter)
-			go.AddComponent(typeof(ParticleEmitter));
+			((ParticleEmitter)go.AddComponent(typeof(ParticleEmitter))).emit = false;	// emits when the scripts say so
 		go.MarkAsAsset();
 		return go;
 	}

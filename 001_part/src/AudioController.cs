@@ -12,7 +12,6 @@ public class AudioController : MonoBehaviour
 	
 	[System.NonSerialized] public float volume = GameController.DEFAULT_SOUND_LEVEL;
 	
-	private AudioSource source;
 	
 	///////////////////////////////////////
 	// MONOBEHAVIOUR FUNCTIONS
@@ -49,19 +48,6 @@ public class AudioController : MonoBehaviour
 			Debug.Log("AudioController: no sound " + index);
 			return;
 		}
-		GetSource().PlayOneShot(sounds[index], volume);
-	}
-	
-	private AudioSource GetSource()
-	{
-		if (source == null)
-		{
-			source = GetComponent(typeof(AudioSource)) as AudioSource;
-			if (source == null)
-			{
-				source = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
-			}
-		}
-		return source;
+		audio.PlayOneShot(sounds[index], volume);
 	}
 }

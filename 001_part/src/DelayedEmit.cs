@@ -7,6 +7,7 @@ public class DelayedEmit : MonoBehaviour {
 
     public float delay = 0.5f;
     private GameObject FirstClone, SecondClone;
+    private float startTime;
 
 	// Use this for initialization
 	void Start () {
@@ -14,6 +15,7 @@ public class DelayedEmit : MonoBehaviour {
         FirstClone = Instantiate(FirstEffect, transform.position, Camera.main.transform.rotation) as GameObject;
         SecondClone= Instantiate(SecondEffect, transform.position, Camera.main.transform.rotation) as GameObject;
         FirstClone.particleEmitter.emit = true;
+        startTime = Time.time;
 	}
 	
 	// Update is called once per frame
@@ -30,8 +32,8 @@ public class DelayedEmit : MonoBehaviour {
             FirstClone.particleEmitter.emit = true;
         }
 
-        // Time.time counts from game start, not from this object's Start.
-        if (!bSecond && Time.time > delay)
+        // The delay counts from this object's Start.
+        if (!bSecond && Time.time - startTime > delay)
         {
             bSecond = true;
             SecondClone.particleEmitter.emit = true;

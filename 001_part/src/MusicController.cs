@@ -14,7 +14,6 @@ public class MusicController : MonoBehaviour
 	
 	[System.NonSerialized] public float volume = GameController.DEFAULT_MUSIC_LEVEL;
 	
-	private AudioSource source;
 	// Bumped to stop a running fade (a new fade or StartMusic takes over).
 	private int fadeId;
 	
@@ -51,7 +50,7 @@ public class MusicController : MonoBehaviour
 	public void Initialize()
 	{
 		volume = GameController.musicVolume;
-		GetSource().volume = volume;
+		audio.volume = volume;
 	}
 	
 	/// <summary>
@@ -65,7 +64,7 @@ public class MusicController : MonoBehaviour
 			return;
 		}
 		fadeId++;
-		AudioSource audioSource = GetSource();
+		AudioSource audioSource = audio;
 		Initialize();
 		if (audioSource.clip == musicClips[index] && audioSource.isPlaying)
 		{
@@ -87,7 +86,7 @@ public class MusicController : MonoBehaviour
 	
 	private IEnumerator FadeOut(float duration, int id)
 	{
-		AudioSource audioSource = GetSource();
+		AudioSource audioSource = audio;
 		float startVolume = audioSource.volume;
 		float startTime = Time.realtimeSinceStartup;
 		while (id == fadeId)
@@ -102,18 +101,5 @@ public class MusicController : MonoBehaviour
 			audioSource.volume = startVolume * (1f - t);
 			yield return null;
 		}
-	}
-	
-	private AudioSource GetSource()
-	{
-		if (source == null)
-		{
-			source = GetComponent(typeof(AudioSource)) as AudioSource;
-			if (source == null)
-			{
-				source = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
-			}
-		}
-		return source;
 	}
 }
