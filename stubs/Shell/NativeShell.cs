@@ -8,12 +8,6 @@ public static class NativeShell
 	// Every call, in order: "DisplayFrontEnd" or "HideFrontEnd".
 	public static List<string> Calls = new List<string>();
 	
-	public static void Reset()
-	{
-		Visible = false;
-		Calls.Clear();
-	}
-	
 	public static void DisplayFrontEnd()
 	{
 		Visible = true;

@@ -6,16 +6,8 @@ public class OpenFeintFacade
 	// Every call, in order, e.g. "SubmitScore YOUR_SCOREBOARD_ID 42".
 	public static List<string> Calls = new List<string>();
 	
-	// The service is one per device, so its state is shared by every facade.
-	private static bool initialized;
-	private static bool userLoggedIn;
-	
-	public static void Reset()
-	{
-		Calls.Clear();
-		initialized = false;
-		userLoggedIn = false;
-	}
+	private bool initialized;
+	private bool userLoggedIn;
 	
 	public void Init(string appName, string productKey, string productSecret, string gameId)
 	{

@@ -50,7 +50,6 @@ namespace UnityEngine
 		public static void LoadLevelAdditive(string name) { Player.QueueLoad(name, true, null); }
 		public static AsyncOperation LoadLevelAdditiveAsync(int index) { var op = new AsyncOperation(); if (!Player.QueueLoad(index, true, op)) op.done = true; return op; }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { var op = new AsyncOperation(); if (!Player.QueueLoad(name, true, op)) op.done = true; return op; }
-		public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); if (!Player.QueueLoad(name, false, op)) op.done = true; return op; }
 
 		public static List<string> OpenedURLs { get; } = new List<string>();
 		public static bool QuitRequested { get; private set; }
@@ -79,6 +78,5 @@ namespace UnityEngine
 			}
 			set { os = value; }
 		}
-		public static string deviceUniqueIdentifier { get { return iPhoneSettings.uniqueIdentifier; } }
 	}
 }

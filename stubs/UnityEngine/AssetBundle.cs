@@ -31,7 +31,6 @@ namespace UnityEngine
 			return b;
 		}
 
-		public Object mainAsset => null;
 		public bool Contains(string name) => !_unloaded && _entries.Any(e => e.name == name);
 
 		public Object Load(string name) => Load(name, null);

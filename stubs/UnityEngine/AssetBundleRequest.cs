@@ -8,6 +8,5 @@ namespace UnityEngine
 		public Object asset => _asset;
 		public bool isDone => true;
 		public float progress => 1f;
-		public int priority { get; set; }
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 		public int frequency { get; internal set; }
 		public int channels { get; internal set; }
 		public int samples => (int)(length * frequency);
-		public bool isReadyToPlay => true;
 
 		internal static AudioClip FromBytes(byte[] b)
 		{

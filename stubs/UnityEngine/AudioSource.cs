@@ -11,8 +11,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		// What was asked of this source, in order ("Play clip", "PlayOneShot clip 0.5", "Pause", "Stop"), for hosts and tests.
 		public readonly List<string> Calls = new List<string>();
 

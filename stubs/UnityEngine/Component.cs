@@ -25,7 +25,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return attachedTo.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return attachedTo.GetComponent<T>(); }
 		public Component[] GetComponentsInChildren(Type type) { return attachedTo.GetComponentsInChildren(type); }
-		public bool CompareTag(string t) { return attachedTo.tag == t; }
 
 		public void SendMessage(string methodName) { attachedTo.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { attachedTo.SendMessage(methodName, value); }
@@ -61,7 +60,5 @@ namespace UnityEngine
 			Player.TryCall(this, methodName, value, value != null, out r);
 			return r is System.Collections.IEnumerator e ? StartCoroutine(e) : null;
 		}
-		public void StopAllCoroutines() { Player.StopCoroutines(this); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -25,7 +25,5 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Write("Exception: " + exception); }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void Break() { }
 	}
 }

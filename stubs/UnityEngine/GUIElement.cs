@@ -32,7 +32,5 @@ namespace UnityEngine
 		public TextAlignment alignment { get; set; }
 		public TextAnchor anchor { get; set; }
 		public Vector2 pixelOffset { get; set; }
-		public int fontSize { get; set; }
-		public float lineSpacing { get; set; } = 1f;
 	}
 }

@@ -96,8 +96,19 @@ namespace UnityEngine
 					if (found != null) break;
 				}
 				if (found != null) typeCache[simpleName] = found;
+				else if (!referencedLoaded) { referencedLoaded = true; LoadReferenced(); return FindType(simpleName); }
 				return found;
 			}
+		}
+
+		// The game's assembly may not be loaded yet when a prefab or AddComponent(string) first names one of its scripts.
+		static bool referencedLoaded;
+		static void LoadReferenced()
+		{
+			var names = new List<AssemblyName> { new AssemblyName("Game") };
+			var entry = Assembly.GetEntryAssembly();
+			if (entry != null) names.AddRange(entry.GetReferencedAssemblies());
+			foreach (var n in names) { try { Assembly.Load(n); } catch (Exception) { } }
 		}
 
 		public Component GetComponent(Type type)
@@ -131,8 +142,6 @@ namespace UnityEngine
 		public GUIText guiText { get { return (GUIText)GetComponent(typeof(GUIText)); } }
 		public GUITexture guiTexture { get { return (GUITexture)GetComponent(typeof(GUITexture)); } }
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		public void SendMessage(string methodName) { SendMessage(methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, true, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, true, options); }
@@ -162,13 +171,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in Player.LiveObjects) if (go.activeSelf && go.tag == tag) return go;
 			return null;
-		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var list = new List<GameObject>();
-			foreach (GameObject go in Player.LiveObjects) if (go.activeSelf && go.tag == tag) list.Add(go);
-			return list.ToArray();
 		}
 	}
 }

@@ -89,7 +89,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && down[button]; }
 		public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && up[button]; }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || down[0] || down[1] || down[2]; } }
 		public static string inputString { get { return frameString; } }
 
 		public static int touchCount { get { return frameTouches.Length; } }

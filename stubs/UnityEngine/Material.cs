@@ -33,6 +33,5 @@ namespace UnityEngine
 		public float GetFloat(string propertyName) => _floats.TryGetValue(propertyName, out var f) ? f : 0f;
 		public void SetTexture(string propertyName, Texture texture) { _textures[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) => _textures.TryGetValue(propertyName, out var t) ? t : null;
-		public bool HasProperty(string propertyName) => _colors.ContainsKey(propertyName) || _floats.ContainsKey(propertyName) || _textures.ContainsKey(propertyName);
 	}
 }

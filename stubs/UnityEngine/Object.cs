@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal bool isDestroyed;
 
 		public virtual string name { get { return objName; } set { objName = value ?? ""; } }
-		public int GetInstanceID() { return instanceId; }
 		public override string ToString() { return isDestroyed ? "null" : name + " (" + GetType().Name + ")"; }
 
 		internal static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.isDestroyed; }
@@ -117,7 +116,6 @@ namespace UnityEngine
 			if (obj is Transform) { Debug.LogError("Destroying the transform component is not allowed; destroy the GameObject instead."); return; }
 			Player.QueueDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) { if (Alive(obj)) Player.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{

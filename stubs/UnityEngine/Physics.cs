@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = -1;
 
 		public static bool Raycast(Vector3 origin, Vector3 direction) => Raycast(origin, direction, out _, Mathf.Infinity, DefaultRaycastLayers);
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) => Raycast(origin, direction, out _, distance, DefaultRaycastLayers);
@@ -21,7 +20,6 @@ namespace UnityEngine
 			hitInfo = all.Count > 0 ? all[0] : default;
 			return all.Count > 0;
 		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Cast(origin, direction, distance, layerMask).ToArray();
 
 		static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float distance, int layerMask)
 		{

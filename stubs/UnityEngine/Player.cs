@@ -25,13 +25,11 @@ namespace UnityEngine
 		internal bool done;
 		public bool isDone { get { return done; } }
 		public float progress { get { return done ? 1f : 0f; } }
-		public int priority { get; set; }
 	}
 
 	public static class Player
 	{
 		public const float FrameStep = 1f / 30f;
-		public static bool RethrowExceptions;
 
 		sealed class Scene { public int index; public string name; public Action builder; }
 		sealed class Load { public Scene scene; public bool additive; public AsyncOperation op; }
@@ -212,11 +210,7 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Report(e.InnerException ?? e); }
 			return true;
 		}
-		internal static void Report(Exception e)
-		{
-			Debug.LogException(e);
-			if (RethrowExceptions) throw new Exception("Script exception: " + e.Message, e);
-		}
+		internal static void Report(Exception e) { Debug.LogException(e); }
 		internal static object Call(MonoBehaviour mb, string name, object arg, bool hasArg)
 		{
 			TryCall(mb, name, arg, hasArg, out object r);

@@ -12,7 +12,6 @@ namespace UnityEngine
 	internal static class PrefabLoader
 	{
 		static readonly JsonDocumentOptions Opts = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
-		static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
 
 		static JsonDocument Parse(byte[] bytes, string what)
 		{
@@ -129,38 +128,6 @@ namespace UnityEngine
 			return target;
 		}
 
-		// Component types by simple name: UnityEngine first, then the other loaded assemblies.
-		internal static Type FindType(string name)
-		{
-			if (_types.TryGetValue(name, out var t)) return t;
-			t = typeof(Object).Assembly.GetType("UnityEngine." + name);
-			if (t == null) LoadReferenced();
-			if (t == null)
-				foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-				{
-					Type[] all;
-					try { all = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types; }
-					foreach (var x in all)
-						if (x != null && x.Name == name && typeof(Component).IsAssignableFrom(x)) { t = x; break; }
-					if (t != null) break;
-				}
-			if (t != null && !typeof(Component).IsAssignableFrom(t)) t = null;
-			if (t != null) _types[name] = t;
-			return t;
-		}
-
-		// The game's assembly may not be loaded yet when the first prefab names one of its scripts.
-		static bool _referencedLoaded;
-		static void LoadReferenced()
-		{
-			if (_referencedLoaded) return;
-			_referencedLoaded = true;
-			var names = new List<AssemblyName> { new AssemblyName("Game") };
-			var entry = Assembly.GetEntryAssembly();
-			if (entry != null) names.AddRange(entry.GetReferencedAssemblies());
-			foreach (var n in names) { try { Assembly.Load(n); } catch (Exception) { } }
-		}
-
 		public static GameObject LoadPrefab(string fileName, byte[] bytes, AssetSource src)
 		{
 			using var doc = Parse(bytes, fileName);
@@ -199,7 +166,7 @@ namespace UnityEngine
 				foreach (var c in comps.EnumerateArray())
 				{
 					string tn = c.TryGetProperty("type", out var tv) ? tv.GetString() : null;
-					Type t = tn == null ? null : FindType(tn);
+					Type t = tn == null ? null : GameObject.FindType(tn);
 					if (t == null) { Debug.LogWarning("Prefab " + ctx.What + ": unknown component type \"" + tn + "\""); continue; }
 					Component comp = t == typeof(Transform) ? tr : go.AddComponent(t);
 					if (comp != null) pending.Add((comp, c));

@@ -10,7 +10,6 @@ namespace UnityEngine
 
 		public Rect(float left, float top, float width, float height) { _x = left; _y = top; _w = width; _h = height; }
 		public Rect(Rect r) : this(r.x, r.y, r.width, r.height) { }
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
 
 		public float x { get => _x; set => _x = value; }
 		public float y { get => _y; set => _y = value; }

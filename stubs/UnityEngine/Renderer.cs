@@ -7,7 +7,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool castShadows { get; set; } = true;
 		public bool receiveShadows { get; set; } = true;
-		public bool isVisible => enabled && gameObject != null && gameObject.active;
 
 		public Material sharedMaterial
 		{

@@ -39,7 +39,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static void UnloadUnusedAssets() { }
 		internal static void ClearCache() => _cache.Clear();
 	}
 }

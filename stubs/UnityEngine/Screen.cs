@@ -11,8 +11,6 @@ namespace UnityEngine
 		public static void SetResolution(int w, int h) { width = w; height = h; }
 		public static void SetResolution(int w, int h, bool fullscreen) { SetResolution(w, h); }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
 	}
 
 	public enum iPhoneGeneration
@@ -26,7 +24,6 @@ namespace UnityEngine
 		public static iPhoneGeneration generation { get; set; } = iPhoneGeneration.iPhone3GS;
 		public static string model { get { return generation == iPhoneGeneration.iPad1Gen ? "iPad" : generation.ToString().StartsWith("iPod") ? "iPod touch" : "iPhone"; } }
 		public static string systemName { get; set; } = "iPhone OS";
-		public static string systemVersion { get; set; } = "4.2";
 		public static string name { get; set; } = "Stand-in device";
 		public static string uniqueIdentifier { get; set; } = "stand-in-device-0001";
 		public static bool screenCanDarken { get; set; } = true;

@@ -13,6 +13,5 @@ namespace UnityEngine
 			if (!_found.TryGetValue(name, out var s) || s == null) _found[name] = s = new Shader { name = name };
 			return s;
 		}
-		public bool isSupported => true;
 	}
 }

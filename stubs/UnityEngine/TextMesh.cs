@@ -5,7 +5,5 @@ namespace UnityEngine
 	{
 		public string text { get; set; } = "";
 		public Font font { get; set; }
-		public float characterSize { get; set; } = 1f;
-		public float offsetZ { get; set; }
 	}
 }

@@ -7,6 +7,5 @@ namespace UnityEngine
 		public virtual int width { get => _width; set => _width = value; }
 		public virtual int height { get => _height; set => _height = value; }
 		public float mipMapBias { get; set; }
-		public int anisoLevel { get; set; } = 1;
 	}
 }

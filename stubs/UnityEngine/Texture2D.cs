@@ -18,8 +18,6 @@ namespace UnityEngine
 			if (colors == null || colors.Length != _width * _height) throw new ArgumentException("Array size must be at least width*height");
 			_pixels = (Color[])colors.Clone();
 		}
-		public Color GetPixel(int x, int y) => _width == 0 || _height == 0 ? Color.clear : Pixels[Math.Clamp(y, 0, _height - 1) * _width + Math.Clamp(x, 0, _width - 1)];
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < _width && y < _height) Pixels[y * _width + x] = c; }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 

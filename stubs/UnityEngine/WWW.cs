@@ -79,7 +79,6 @@ namespace UnityEngine
 
 		public bool isDone => _done;
 		public float progress => _done ? 1f : 0f;
-		public float uploadProgress => _done ? 1f : 0f;
 		public string error => _done ? _error : null;
 		public byte[] bytes => _done ? _bytes : new byte[0];
 		public string text

@@ -43,7 +43,7 @@ sealed class FrontEnd : IDisposable
 		if (prefsLines.Length > 0)
 			File.AppendAllLines(PrefsFile, prefsLines);
 		Engine.Fresh();
-		OpenFeintFacade.Reset();
+		OpenFeintFacade.Calls.Clear();
 		AndroidJavaObject.Calls.Clear();
 		Host = new Host { Scene = scene, PrefsFile = PrefsFile, Server = "http://127.0.0.1:" + Server.Port, Out = TextWriter.Null };
 		Host.Boot();
