@@ -69,7 +69,7 @@ static class Race
 
 	public static TrackRacer Ship
 	{
-		get { GameObject go = GameObject.Find("Ship(Clone)"); return go == null ? null : (TrackRacer)go.GetComponent(typeof(TrackRacer)); }
+		get { GameObject go = GameObject.Find("Racer"); return go == null ? null : (TrackRacer)go.GetComponent(typeof(TrackRacer)); }
 	}
 
 	// The GUIText shown with its anchor at "x,y" (screen pixels), as the host's `screen` prints it.
