@@ -329,9 +329,6 @@ public static class Program
 			host.Run(line);
 		if (!host.Finished)
 			PlayerPrefs.Save();
-		// Simulated frames outrun the network: give requests still in flight (impressions) a moment
-		// to reach the server before the process ends, as a device would.
-		System.Threading.Thread.Sleep(300);
 		return 0;
 	}
 }

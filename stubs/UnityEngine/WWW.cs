@@ -1,9 +1,9 @@
-// Stand-in for the Unity engine (UnityEngine.WWW): file: URLs read the file; http(s): a real request on a background task (GET, or POST of a WWWForm).
+// Stand-in for the Unity engine (UnityEngine.WWW): file: URLs read the file; http(s): a real request (GET, or POST of a WWWForm),
+// finished before the constructor returns, so the simulated clock never outruns the network.
 using System;
 using System.IO;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -11,8 +11,6 @@ namespace UnityEngine
 	public sealed class WWW : IPending, IDisposable
 	{
 		static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
-		readonly CancellationTokenSource _cancel = new CancellationTokenSource();
-		volatile bool _done;
 		byte[] _bytes = new byte[0];
 		string _error;
 		AssetBundle _bundle;
@@ -25,7 +23,7 @@ namespace UnityEngine
 			this.url = url ?? "";
 			string u = this.url;
 			if (u.StartsWith("file:", StringComparison.OrdinalIgnoreCase)) ReadFile(FilePath(u));
-			else if (u.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || u.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) Task.Run(() => Fetch(u, form));
+			else if (u.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || u.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) Fetch(u, form).GetAwaiter().GetResult();
 			else if (u.StartsWith("jar:", StringComparison.OrdinalIgnoreCase)) Finish(null, "Couldn't open file " + u);
 			else if (u.Length > 0 && (u[0] == '/' || File.Exists(u))) ReadFile(u);
 			else Finish(null, "Unsupported URL: " + u);
@@ -54,18 +52,18 @@ namespace UnityEngine
 				{
 					var content = new ByteArrayContent(form.data);
 					content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
-					resp = await Http.PostAsync(u, content, _cancel.Token);
+					resp = await Http.PostAsync(u, content);
 				}
-				else resp = await Http.GetAsync(u, _cancel.Token);
+				else resp = await Http.GetAsync(u);
 				using (resp)
 				{
-					byte[] body = await resp.Content.ReadAsByteArrayAsync(_cancel.Token);
+					byte[] body = await resp.Content.ReadAsByteArrayAsync();
 					Finish(body, resp.IsSuccessStatusCode ? null : ((int)resp.StatusCode + " " + resp.ReasonPhrase).Trim());
 				}
 			}
 			catch (Exception e)
 			{
-				string msg = e is TaskCanceledException && !_cancel.IsCancellationRequested ? "Request timed out" : e.InnerException?.Message ?? e.Message;
+				string msg = e is TaskCanceledException ? "Request timed out" : e.InnerException?.Message ?? e.Message;
 				Finish(null, string.IsNullOrEmpty(msg) ? "Couldn't connect to host" : msg);
 			}
 		}
@@ -74,18 +72,16 @@ namespace UnityEngine
 		{
 			_bytes = bytes ?? new byte[0];
 			_error = error;
-			_done = true;
 		}
 
-		public bool isDone => _done;
-		public float progress => _done ? 1f : 0f;
-		public string error => _done ? _error : null;
-		public byte[] bytes => _done ? _bytes : new byte[0];
+		public bool isDone => true;
+		public float progress => 1f;
+		public string error => _error;
+		public byte[] bytes => _bytes;
 		public string text
 		{
 			get
 			{
-				if (!_done) return "";
 				var b = _bytes; int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
 				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
 			}
@@ -95,7 +91,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (_bundle != null || !_done || _error != null || _bytes.Length == 0) return _bundle;
+				if (_bundle != null || _error != null || _bytes.Length == 0) return _bundle;
 				try
 				{
 					string n = url; int q = n.IndexOfAny(new[] { '?', '#' }); if (q >= 0) n = n.Substring(0, q);
@@ -106,10 +102,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Dispose()
-		{
-			if (!_done) { _cancel.Cancel(); Finish(null, "Aborted"); }
-			_bytes = new byte[0];
-		}
+		public void Dispose() { _bytes = new byte[0]; }
 	}
 }
