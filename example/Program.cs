@@ -163,10 +163,6 @@ public class Host
 				Player.Frame();
 				break;
 			case "press":
-				Input.SetMousePosition(Pos(w));
-				Input.SetMouseButton(0, true);
-				Player.Frame();
-				break;
 			case "drag":
 				Input.SetMousePosition(Pos(w));
 				Input.SetMouseButton(0, true);
