@@ -54,7 +54,7 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (var go in live) go.isDestroyed = true;
+			foreach (var go in live) { go.isDestroyed = true; foreach (var c in go.components) c.isDestroyed = true; }
 			live.Clear(); scripts.Clear(); guiElements.Clear(); cameras.Clear(); coroutines.Clear();
 			destroyQueue.Clear(); loads.Clear(); deferred.Clear(); scenes.Clear(); LoadedSceneNames.Clear();
 			buildDepth = 0; fixedAccumulator = 0; lastScreen = ""; loadedLevel = -1; loadedLevelName = "";
@@ -393,12 +393,11 @@ namespace UnityEngine
 			foreach (var co in coroutines.ToArray())
 				if (!co.done && co.endOfFrame) { if (Live(co.owner)) Advance(co); else co.done = true; }
 
-			lastScreen = Snapshot();
-
 			var dueNow = destroyQueue.FindAll(e => e.Value <= Time.time);
 			destroyQueue.RemoveAll(e => e.Value <= Time.time);
 			foreach (var e in dueNow) DestroyNow(e.Key);
 			dueStamp = -1;
+			lastScreen = Snapshot(); // Unity destroys before it draws
 
 			ProcessLoads();
 
@@ -430,6 +429,11 @@ namespace UnityEngine
 				}
 			}
 			foreach (var line in GUI.lastItems) sb.Append(line).Append('\n');
+			// What is playing: one line per playing AudioSource on an active object.
+			foreach (var go in LiveObjects)
+				foreach (var c in go.components)
+					if (c is AudioSource a && go.activeSelf && a.enabled && a.isPlaying)
+						sb.Append("AudioSource \"").Append(go.name).Append("\" \"").Append(a.clip.name).Append("\" volume=").Append(System.Math.Round(a.volume, 2).ToString(System.Globalization.CultureInfo.InvariantCulture)).Append('\n');
 			return sb.ToString();
 		}
 	}

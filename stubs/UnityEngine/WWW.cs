@@ -24,7 +24,7 @@ namespace UnityEngine
 			string u = this.url;
 			if (u.StartsWith("file:", StringComparison.OrdinalIgnoreCase)) ReadFile(FilePath(u));
 			else if (u.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || u.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) Fetch(u, form).GetAwaiter().GetResult();
-			else if (u.StartsWith("jar:", StringComparison.OrdinalIgnoreCase)) Finish(null, "Couldn't open file " + u);
+			else if (u.StartsWith("jar:", StringComparison.OrdinalIgnoreCase) && u.Contains("!/assets/")) ReadFile(JarPath(u));
 			else if (u.Length > 0 && (u[0] == '/' || File.Exists(u))) ReadFile(u);
 			else Finish(null, "Unsupported URL: " + u);
 		}
@@ -35,6 +35,13 @@ namespace UnityEngine
 			if (p.StartsWith("//")) p = p.Substring(2);
 			if (!File.Exists(p) && p.Contains("%")) { string d = Uri.UnescapeDataString(p); if (File.Exists(d)) p = d; }
 			return p;
+		}
+
+		// The Android player serves jar:file://<dataPath>!/assets/<file> from its assets folder: <dataPath>/StreamingAssets/<file>.
+		static string JarPath(string u)
+		{
+			int bang = u.IndexOf("!/assets/", StringComparison.Ordinal);
+			return FilePath(u.Substring(4, bang - 4)) + "/StreamingAssets/" + u.Substring(bang + "!/assets/".Length);
 		}
 
 		void ReadFile(string path)

@@ -132,7 +132,8 @@ public class FrontEndJobTests
 			Assert.DoesNotContain("DrawTexture \"\" [0,0,480,320]", fe.Screen);	// faded out
 			Assert.True(MusicController.inst.audio.isPlaying);
 
-			fe.Run("quit").Boot().Run("wait 2");
+			fe.Run("quit").Boot("0", "MusicLevel\tf\t0.4").Run("wait 2");
+			Assert.Contains("AudioSource \"Main Menu Music(Clone)\" \"Menu Music\" volume=0.4", fe.Screen);	// at the saved level
 			Assert.True(fe.Until(() => fe.Impressions.Count == 2));
 			Assert.Equal("launch", fe.Impressions[1]["X_AL_OP"]);
 			Assert.Equal(2, PlayerPrefs.GetInt("LaunchCount"));
@@ -144,7 +145,9 @@ public class FrontEndJobTests
 	{
 		using (var fe = new FrontEnd())
 		{
-			fe.Boot("0", "HighScoreTrackTrack2-Medium\ti\t4321").Run("wait 2").Click("Start Game").Run("wait 1");
+			// Start Game and Settings overlap here: only the one drawn first (Start Game) takes the press.
+			fe.Boot("0", "HighScoreTrackTrack2-Medium\ti\t4321").Run("wait 2", "click 240 178", "wait 1");
+			Assert.DoesNotContain("SETTINGS", fe.Screen);
 			Assert.Contains("DrawTexture \"Level_Track3\"", fe.Screen);	// opens on the latest unlocked track
 			fe.Run("click 440 160", "wait 1");
 			Assert.Contains("DrawTexture \"Level_DLC101\"", fe.Screen);
@@ -197,9 +200,24 @@ public class FrontEndJobTests
 			Assert.Equal(0.25f, PlayerPrefs.GetFloat("MusicLevel"), 2);
 			Assert.Equal(0.5f, PlayerPrefs.GetFloat("SoundLevel"), 2);
 			Assert.Equal(0.75f, PlayerPrefs.GetFloat("Sensitivity"), 2);
-			Assert.Equal(0.25f, MusicController.inst.audio.volume, 2);
+			Assert.Contains("AudioSource \"Main Menu Music(Clone)\" \"Menu Music\" volume=0.25", fe.Screen);
 			Assert.Equal(0.5f, AudioController.inst.volume, 2);
 			Assert.Contains("MusicLevel\tf\t0.25", File.ReadAllText(fe.PrefsFile));
+		}
+	}
+
+	[Fact]
+	public void J2_on_android_the_pickers_read_the_streaming_assets_and_play_hides_the_banner()
+	{
+		using (var fe = new FrontEnd())
+		{
+			fe.Boot();
+			Application.SetPlatform(RuntimePlatform.Android);
+			fe.Run("wait 2").Click("Start Game").Run("wait 1", "click 40 160", "wait 1");
+			Assert.Contains("DrawTexture \"Level_Track2\"", fe.Screen);
+			fe.Click("Next").Run("wait 1").Click("Next").Run("wait 1").Click("Play").Run("wait 3");
+			Assert.Contains(AndroidJavaObject.Calls, c => c.EndsWith("MobclixPluginActivity.HideBannerAd()"));
+			Assert.Equal(new[] { "FrontEnd", "Track2" }, Player.LoadedSceneNames);
 		}
 	}
 
@@ -241,7 +259,7 @@ public class FrontEndJobTests
 
 			fe.Run("key Escape", "frames 2");
 			Assert.Contains("Box \"Quit Rhythm Racer?\"", fe.Screen);
-			fe.Click("No").Run("frames 2");
+			fe.Run("click 240 106", "frames 2");	// No and Yes overlap here: only No, drawn first, fires
 			Assert.DoesNotContain("Quit Rhythm Racer?", fe.Screen);
 			Assert.False(Application.QuitRequested);
 			fe.Run("key Escape", "frames 2").Click("Yes");

@@ -268,8 +268,7 @@ public class RaceJobTests
 
 		Race.Host.Run("click 66 40");
 		Assert.True(Race.Shows("Return to menus.\\nAre you sure?"));
-		Race.Host.Run("click 161 138");	// NO
-		Race.Frames(1);
+		Race.Host.Run("click 161 138");	// NO: gone from the screen of that frame
 		Assert.False(Race.Shows("Return to menus.\\nAre you sure?"));
 		Assert.True(Race.Shows("PAUSE MENU"));
 		Assert.Equal(paused, TrackRacer.myTimeSinceLevelLoad);
