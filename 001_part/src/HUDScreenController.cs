@@ -81,7 +81,7 @@ public class HUDScreenController : ALViewController
 		ScoredNumBalls = 0;
 		TotalNumRings = 0;
 		ScoredNumRings = 0;
-		HighestMultiplier = 0;
+		HighestMultiplier = 1;
 		CurrentStreak = 0;
 		LongestStreak = 0;
 		Speed = 0;

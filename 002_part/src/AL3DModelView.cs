@@ -10,10 +10,11 @@ public class AL3DModelView : ALView
 	
 	public AL3DModelView(string name, string path, Rect bounds) : base(name)
 	{
-		// The base object is replaced by the loaded resource itself, not an instance of it.
+		// The base object is replaced by an instance of the loaded model.
 		GameObject.Destroy(_gameObject);
 		_gameObject = null;
-		_gameObject = (GameObject)ALResourceManager.sharedResourceManager.GetResource(path);
+		GameObject model = (GameObject)ALResourceManager.sharedResourceManager.GetResource(path);
+		if(model != null) { _gameObject = (GameObject)GameObject.Instantiate(model); }
 		// On a failed load _gameObject stays null, and later property access on this view will
 		// throw.
 		if(_gameObject == null) { return; }

@@ -177,6 +177,7 @@ public class ALImageView : ALView
 			Debug.LogError("Texture doesn't exist: " + path + "!");
 			return;
 		}
+		_path = path;
 
         //gui texture
 		if(_gameObject.guiTexture.enabled) {

@@ -192,6 +192,8 @@ public class ALToolkitRuleTests
 		var two = new ALImageView("Two", "_GUI/pause64", new Rect(0, 0, 64, 64));
 		Assert.Same(one.texture, two.texture);
 		Assert.Equal(2, manager.Count("_GUI/pause64"));
+		one.SetImage("_GUI/pause64");	// the same path: skipped
+		Assert.Equal(2, manager.Count("_GUI/pause64"));
 
 		Assert.Same(one.texture, manager.GetResource("_GUI/pause64"));
 		Assert.Equal(3, manager.Count("_GUI/pause64"));
@@ -202,8 +204,10 @@ public class ALToolkitRuleTests
 		one.Release();
 		Assert.Equal(1, manager.Count("_GUI/pause64"));
 		Assert.True(manager.Tracks(texture));
-		two.Release();
+		two.SetImage("_GUI/AlertBackground");	// a new path gives the old texture back
 		Assert.Equal(0, manager.Count("_GUI/pause64"));
 		Assert.False(manager.Tracks(texture));
+		two.Release();
+		Assert.Equal(0, manager.Count("_GUI/AlertBackground"));
 	}
 }

@@ -74,6 +74,7 @@ public class CallJobTests
 		// A 3D model view goes under the shared orthographic 3D camera, centred on the screen.
 		var model = new AL3DModelView("Ship", "Prefabs/Jump Ring", new Rect(300, 200, 0, 0));
 		top.view.AddSubview(model);
+		Assert.Same(model.gameObject, GameObject.Find("Jump Ring(Clone)"));	// an instance in the scene, not the prefab
 		Assert.Equal("3D View Camera", model.gameObject.transform.parent.name);
 		Assert.Equal(31, model.gameObject.layer);
 		Assert.Equal(60f, model.gameObject.transform.localPosition.x);
@@ -83,6 +84,9 @@ public class CallJobTests
 		Assert.True(root.active);
 		Assert.False(top.active);
 		Assert.Equal("OK", root.button.label);
+		model.Release();
+		Player.Frame();
+		Assert.True(new AL3DModelView("Ring", "Prefabs/Jump Ring", new Rect(0, 0, 0, 0)).gameObject != null);	// the prefab outlives the view
 	}
 
 	[Fact]

@@ -12,13 +12,13 @@ static class Race
 {
 	public static Host Host;
 
-	public static Host Boot(string platform = "editor", string generation = null, string difficulty = null)
+	public static Host Boot(string platform = "editor", string generation = null, string difficulty = null, string scene = "Track2")
 	{
 		Engine.Fresh();
 		GameController.Reset();
 		TrackRacer.myTimeSinceLevelLoad = 0f;
 		TrackRacer.finishedLevel = false;
-		Host = new Host { Platform = platform, Generation = generation, Scene = "Track2", PrefsFile = null, Out = TextWriter.Null };
+		Host = new Host { Platform = platform, Generation = generation, Scene = scene, PrefsFile = null, Out = TextWriter.Null };
 		Host.Boot();
 		UnityEngine.Random.seed = 7;
 		if (difficulty != null) PlayerPrefs.SetString("Level Difficulty", difficulty);
@@ -199,6 +199,10 @@ public class RaceJobTests
 		Assert.False(b1.active);
 		Assert.True(b1.transform.position.x <= 0.001f);
 		Assert.False(b0.active);
+
+		Race.Boot(scene: "Track3");	// Track3's billboards show in the same place
+		Race.RunTo(18.8f);
+		Assert.Contains("GUITexture \"Billboard1\" [120,200,240,80]", Player.ScreenText());
 	}
 
 	[Fact]
@@ -333,6 +337,8 @@ public class RaceJobTests
 		Race.Frames(1);
 		Assert.True(HUDScreenController.Score < 6683);
 		Assert.Equal(6683, PlayerPrefs.GetInt("HighScoreTrack2-Medium"));
+		Race.Frames(94);
+		Assert.Equal("x1", Race.TextAt("276,148"));	// never left x1
 		Race.NoExceptions();
 	}
 
