@@ -1124,6 +1124,8 @@ public class TrackRacer : MonoBehaviour
 		}
 		
 		// Start the music tracks.
+		if(Application.isEditor)
+			musicTracks[0].clip = Resources.Load(PlayerPrefs.GetString("EditorMusicPath")) as AudioClip;
 		musicTracks[0].volume = 0.0f;
 		musicTracks[0].Play();
 		string filePath = PlayerPrefs.GetString("AudioFilePath");

@@ -203,6 +203,7 @@ public class RaceJobTests
 		Race.Boot(scene: "Track3");	// Track3's billboards show in the same place
 		Race.RunTo(18.8f);
 		Assert.Contains("GUITexture \"Billboard1\" [120,200,240,80]", Player.ScreenText());
+		Assert.Contains("AudioSource \"Music Track 1\" \"Fire Away\"", Player.ScreenText());	// its own song (EditorMusicPath)
 	}
 
 	[Fact]
@@ -257,9 +258,11 @@ public class RaceJobTests
 	{
 		Race.Boot(difficulty: "Medium");
 		Race.RunTo(10f);
+		Assert.Contains("AudioSource \"Music Track 1\" \"Hydraulic\" volume=0.7", Player.ScreenText());	// on the notes: 1 x music level
 		Race.Host.Run("click 448 288");
 		Race.Host.Run("mouse 240 160");
 		Assert.True(Race.Shows("PAUSE MENU"));
+		Assert.DoesNotContain("\"Music Track 1\"", Player.ScreenText());
 		float paused = TrackRacer.myTimeSinceLevelLoad;
 
 		foreach (string cmd in new[] { "press 366 226", "drag 328 226", "release 328 226",	// music knob 0.7 -> 0.5
@@ -283,8 +286,11 @@ public class RaceJobTests
 		Assert.False(GameController.paused);
 		Assert.False(Race.Shows("PAUSE MENU"));
 		Assert.True(TrackRacer.myTimeSinceLevelLoad > paused);
-		AudioSource music = (AudioSource)GameObject.Find("Music Track 1").GetComponent(typeof(AudioSource));
-		Assert.Equal(0.5f, music.volume, 3);	// the race plays at the new music level
+		Assert.Contains("AudioSource \"Music Track 1\" \"Hydraulic\" volume=0.5", Player.ScreenText());	// at the new music level
+		Race.Host.Run("mouse 470 160");	// off the notes: half
+		Race.RunTo(TrackRacer.myTimeSinceLevelLoad + 6f);
+		Assert.Contains("AudioSource \"Music Track 1\" \"Hydraulic\" volume=0.25", Player.ScreenText());
+		Race.Host.Run("mouse 240 160");
 
 		Race.Host.Run("pause");			// an app pause opens it too
 		Race.Frames(2);
