@@ -37,14 +37,14 @@ public class GameGUIController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// OnApplicationPause dereferences _navigationController, so it assumes StartGame has already
-	/// run; if it has not, the field is still null.
+	/// Before StartGame has run there is no navigation controller to push the options screen on,
+	/// so a pause then is ignored.
 	/// </summary>
 	private void OnApplicationPause()
 	{
 		// Skipping when already paused stops a second options screen from being pushed on top of
 		// the first.
-		if (!GameController.paused)
+		if (!GameController.paused && _navigationController != null)
 		{
 			GameController.Pause();
 			ALViewController viewController = new OptionsScreenController();

@@ -141,8 +141,8 @@ public class GraphRenderer : MonoBehaviour
 		i[1] = 1;
 		i[2] = 2;
 		i[3] = 1;
-		i[4] = 2;
-		i[5] = 3;
+		i[4] = 3;
+		i[5] = 2;
 
 		AddScreenGeo(batch, v, i);
 	}

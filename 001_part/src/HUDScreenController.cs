@@ -144,6 +144,8 @@ public class HUDScreenController : ALViewController
 		pauseButtonView = null;
 		bgButtonView.Release();
 		bgButtonView = null;
+		topBorderImageView.Release();
+		topBorderImageView = null;
 		
 		
 		timeValueView.Release();
@@ -240,8 +242,8 @@ public class HUDScreenController : ALViewController
 			}
 			// The lerp aims at Score+1 because truncating the result would otherwise approach
 			// Score forever without reaching it. For example, 99.6 truncates to 99, but aiming at
-			// 101 lets the value pass 100.
-			ScoreLerp = Mathf.Lerp(ScoreLerp,Score+1,lt);
+			// 101 lets the value pass 100. It is then held at Score, where the update stops.
+			ScoreLerp = Mathf.Min(Mathf.Lerp(ScoreLerp,Score+1,lt),Score);
 			int intScore = (int)ScoreLerp;
 			timeValueView.text = intScore.ToString("N0");
 		}

@@ -22,13 +22,14 @@ public class MobclixTest : MonoBehaviour {
 		if (GUI.Button(new Rect(25, 300, 250, 80), "Get Ad"))
 			obj_adView.Call("getAd");
 
-		// The setRefreshTime button parses this with long.Parse, which throws on empty or
-		// non-numeric text, and the field starts empty.
+		// The setRefreshTime button sends this only when it parses as a whole number; the field
+		// starts empty.
 		refreshTime = GUI.TextField(new Rect(25, 410, 80, 50), refreshTime);
 
 		// This button does: adView.setRefreshTime()
-		if (GUI.Button(new Rect(115, 410, 160, 50), "Set refresh time"))
-			obj_adView.Call("setRefreshTime", long.Parse(refreshTime));
+		long seconds;
+		if (GUI.Button(new Rect(115, 410, 160, 50), "Set refresh time") && long.TryParse(refreshTime, out seconds))
+			obj_adView.Call("setRefreshTime", seconds);
 
 		// This button does: adView.pause() - Pauses the ad updates
 		if (GUI.Button(new Rect(25, 480, 160, 50), "Pause"))

@@ -402,9 +402,9 @@ public class StandardGUI : MonoBehaviour
 		
 		if (Debug.isDebugBuild)
 		{
-			if ((motdURL.IndexOf("_dev") == -1) && (motdURL.IndexOf("/server") == -1))
+			if (motdURL.IndexOf("_dev") == -1)
 			{
-				if (Debug.isDebugBuild) 
+				if (motdURL.IndexOf("/server") == -1)
 				    Debug.Log("MotdURL invalide");
 				else
 					motdURL = motdURL.Replace("/server", "_dev/server");
@@ -2801,7 +2801,7 @@ private IEnumerator LoadResourcesAsync(string basePath)
 						}
 					}
 					
-					GUI.Label(new Rect(imgPos,difficultySelectionHighScoreRect.y,difficultySelectionHighScoreRect.width, difficultySelectionHighScoreRect.height),"\n\nHighScore: "+highScores[selectedDifficulty]);
+					GUI.Label(new Rect(imgPos - difficultySelectionImgRect.width,difficultySelectionHighScoreRect.y,difficultySelectionHighScoreRect.width, difficultySelectionHighScoreRect.height),"\n\nHighScore: "+highScores[selectedDifficulty-1]);
 				}
 				
 				//Right image (Next)
@@ -2829,7 +2829,7 @@ private IEnumerator LoadResourcesAsync(string basePath)
 						}
 					}
 					
-					GUI.Label(new Rect(imgPos,difficultySelectionHighScoreRect.y,difficultySelectionHighScoreRect.width, difficultySelectionHighScoreRect.height),"\n\nHighScore: "+highScores[selectedDifficulty]);
+					GUI.Label(new Rect(imgPos + difficultySelectionImgRect.width,difficultySelectionHighScoreRect.y,difficultySelectionHighScoreRect.width, difficultySelectionHighScoreRect.height),"\n\nHighScore: "+highScores[selectedDifficulty+1]);
 				}
 				
 				// GUI STUFF

@@ -805,8 +805,9 @@ public class TrackRacer : MonoBehaviour
 				ga.name = "Laser Blast Jet";
 				ga.transform.parent = transform;
 			}
-			// The bundle is disposed here, so every asset it supplies must be loaded above this
-			// line.
+			// The bundle is unloaded (the assets loaded from it stay) and its download disposed here,
+			// so every asset it supplies must be loaded above this line.
+			LoadAsset.DLC.assetBundle.Unload(false);
 			LoadAsset.DLC.Dispose();
 
 			maxSpeedClip = Resources.Load("Sounds/Missile_Rip_By2_compressed") as AudioClip;;
@@ -1147,9 +1148,9 @@ public class TrackRacer : MonoBehaviour
 		if(Debug.isDebugBuild)
 			Debug.Log("track racer 5: " + Time.realtimeSinceStartup);
 		GameController.IncrementProgressBar();
-		// For Hard the hard note data replaces midiData before parsing. The lane remap only reacts
-		// to Easy and Hard7.
-		if(difficultySetting == DIFFICULTY.Hard)
+		// For Hard the hard note data, when set, replaces midiData before parsing (a bundle has
+		// already loaded it into midiData). The lane remap only reacts to Easy and Hard7.
+		if(difficultySetting == DIFFICULTY.Hard && midiDataHard != null)
 			midiData = midiDataHard;
 		// MidiOpen must run before any spawning and needs a non-empty event list.
 		MidiOpen();
@@ -1385,7 +1386,7 @@ public class TrackRacer : MonoBehaviour
 				int index2;
 				// Past the last cross-section, the strip closes on pair 0/1. V is rounded up to a
 				// whole number so the texture meets its start.
-				if(counter + i > vertices.Length / 2 - 1)
+				if(counter + i > vertices.Length - 2)
 				{
 					stopTrackPieceLoop = true;
 					finishTrack = true;
@@ -1924,10 +1925,9 @@ public class TrackRacer : MonoBehaviour
 		if(!AllowSpawnForThisDevice(ParticleSpawnObjects[particle_index]))	// decide based on device type
 			return;
 		
-		// Particle events use a base of 2 points but take their timing from the geometry event,
-		// not the particle event.
+		// Particle events use a base of 2 points and take their timing from the particle event.
 		int bo = ParticleSpawnObjects[particle_index].positionOffset + 2;
-		float f = bo * moveSpeed / 4 + moveSpeed * (nextGeometryEvent.EventTime - (initialEventPadding + initialEventPaddingOffsetGeometry) - musicTimer);
+		float f = bo * moveSpeed / 4 + moveSpeed * (nextParticleEvent.EventTime - (initialEventPadding + initialEventPaddingOffsetParticles) - musicTimer);
 		bo = (int)f;
 		f -= bo;
 		for(; f < 0 && bo > 0; f++, bo--);
@@ -2809,7 +2809,8 @@ public class TrackRacer : MonoBehaviour
 					
 					// Reset the multiplier and the streak.
 					powerIncrement = -Mathf.Abs(powerIncrement);
-					FXController.FxSetMultiplier(0,musicBPM,GameController.IsDeviceAdvanced());
+					if(FXController != null)
+						FXController.FxSetMultiplier(0,musicBPM,GameController.IsDeviceAdvanced());
 					HUDScreenController.CurrentStreak = 0;
 					laserblastjetGameObject.SetActiveRecursively(false);
 					if(HUDScreenController.Streak > 0)
@@ -2840,7 +2841,8 @@ public class TrackRacer : MonoBehaviour
 			// Jump rings. NOTE: see flat powerup above.
 			else if(ray.collider.gameObject.tag == "Jump Ring")
 			{
-				Destroy(ray.collider.gameObject.GetComponent(typeof(Collider)));
+				// Removed at once: a pending Destroy would leave the ring for the next ray of this sweep.
+				DestroyImmediate(ray.collider.gameObject.GetComponent(typeof(Collider)));
 				int streakMultiple = HUDScreenController.Streak / powerupNumPerMultiplier + 1;
 				HUDScreenController.ScoredNumRings++;
 				HUDScreenController.Score += 1000 * streakMultiple;

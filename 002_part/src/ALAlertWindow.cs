@@ -78,6 +78,9 @@ public class ALAlertWindow : ALView, ALButtonViewObserver
 		backgroundImageView.Release();
 		backgroundImageView = null;
 
+		messageView.Release();
+		messageView = null;
+
 		okButton.Release();
 		okButton = null;
 

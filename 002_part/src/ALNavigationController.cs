@@ -55,7 +55,8 @@ public class ALNavigationController : ALObject
 		topView.navigationController = null;
 		topView.Release();
 		
-		// Popping the last controller leaves the stack empty, and this Peek then throws.
+		// Popping the last controller leaves the stack empty, with nothing to show again.
+		if(_viewControllerStack.Count == 0) { return; }
 		topView = (ALViewController)_viewControllerStack.Peek();
 		topView.viewWillAppear();
 		topView.active = true;

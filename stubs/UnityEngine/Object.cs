@@ -117,6 +117,8 @@ namespace UnityEngine
 			Player.QueueDestroy(obj, t);
 		}
 
+		public static void DestroyImmediate(Object obj) { if (Alive(obj)) Player.DestroyNow(obj); }
+
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -181,6 +181,11 @@ public class ALToolkitRuleTests
 		Assert.False(b.active);
 		Assert.Null(b.navigationController);
 		Assert.Equal(1, b.retainCount);
+
+		nav.PopViewController();	// the root too: nothing left to show
+		Assert.False(a.active);
+		nav.PopViewController();
+		Assert.Contains("Error: Tried to pop with nothing on the stack!", Debug.Lines);
 	}
 
 	[Fact]

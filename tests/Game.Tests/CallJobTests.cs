@@ -36,6 +36,13 @@ public class CallJobTests
 		Assert.Equal(68, mesh.GetTriangles(2).Min());
 		Assert.Equal(103, mesh.GetTriangles(2).Max());
 		Assert.All(mesh.vertices, v => Assert.Equal(10f, v.z));
+		Vector3[] p = mesh.vertices;
+		for (int s = 0; s < 3; s++)	// both triangles of every quad wind clockwise, facing the camera
+		{
+			int[] t = mesh.GetTriangles(s);
+			for (int k = 0; k < t.Length; k += 3)
+				Assert.True(Vector3.Cross(p[t[k + 1]] - p[t[k]], p[t[k + 2]] - p[t[k]]).z < 0f);
+		}
 	}
 
 	// A screen with a root view; records what its buttons report.

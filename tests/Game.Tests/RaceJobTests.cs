@@ -130,6 +130,9 @@ public class RaceJobTests
 	{
 		Race.Boot(difficulty: "Medium");
 		Race.RunTo(1f);
+		var strips = UnityEngine.Object.FindObjectsOfType(typeof(MeshFilter)).Cast<MeshFilter>()
+			.Where(m => m.name == "Track Piece(Clone)").SelectMany(m => m.mesh.vertices).ToList();
+		Assert.All(((MeshFilter)Race.Ship.path.GetComponent(typeof(MeshFilter))).sharedMesh.vertices, v => Assert.Contains(v, strips));	// the strips cover the whole track
 		GUIText status = (GUIText)GameObject.Find("Status Text").GetComponent(typeof(GUIText));
 		Assert.Equal("\"Hydraulic\"\nKing Atom", status.text);
 		Race.RunTo(5f);
@@ -232,6 +235,12 @@ public class RaceJobTests
 		Assert.True(Race.Shows("YOUR SCORE: "));
 		Assert.True(Race.Shows("CONTINUE"));
 		Race.NoExceptions();
+
+		Race.Boot("iphone", "iPhone3G");	// not advanced: the score shows at once, and exactly
+		Race.StartOnDevice(Race.Track2Bundle);
+		Race.RunUntil(() => HUDScreenController.Score > 0);
+		Race.Frames(1);
+		Assert.Equal(HUDScreenController.Score.ToString(), Race.TextAt("24,293.5"));
 	}
 
 	[Fact]
@@ -303,6 +312,12 @@ public class RaceJobTests
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.True(Race.Shows("SKIP"));	// the front end's returning-from-a-level start
 		Assert.Contains("FrontEnd", Player.LoadedSceneNames);
+		Race.NoExceptions();
+
+		Race.Boot("iphone");	// an app pause while the device still waits for StartGame: nothing to pause yet
+		Race.Host.Run("pause");
+		Race.Frames(2);
+		Assert.False(GameController.paused);
 		Race.NoExceptions();
 	}
 
@@ -452,6 +467,12 @@ public class RaceJobTests
 		Race.Frames(15);
 		Assert.Equal(1, UnderCamera("Chevron Parent(Clone)"));
 		Assert.Equal(0, UnderCamera("Fanfare Parent(Clone)"));
+		Race.NoExceptions();
+
+		Race.Boot(difficulty: "Medium");	// a scene without MultiplierFX: a miss still resets the streak
+		UnityEngine.Object.Destroy(GameObject.Find("MultiplierFX"));
+		Race.RunTo(19.1f);
+		Assert.Equal(0, HUDScreenController.Streak);
 		Race.NoExceptions();
 	}
 

@@ -25,6 +25,13 @@ public class MidiChartRuleTests
 		Race.Boot(difficulty: "Hard");
 		Race.RunTo(15.4f);	// music time 7.1: T1..T6.5 every 0.25 s spawned (Medium: every 0.5 s, 12)
 		Assert.Equal(23, HUDScreenController.TotalNumBalls);
+
+		string ship = System.IO.File.ReadAllText(System.IO.Path.Combine(Application.dataPath, "_Tracks", "Track2", "Ship.prefab"));
+		Race.Boot("iphone", difficulty: "Hard");	// a ship that leaves midiDataHard unset: the bundle's hard chart
+		Race.StartOnDevice(Race.Bundle("Ship.prefab", ship.Replace("\"midiDataHard\": {\"asset\": \"midiDataHard\"}, ", "")));
+		Race.RunTo(15.4f);
+		Assert.Equal(23, HUDScreenController.TotalNumBalls);
+		Race.NoExceptions();
 	}
 
 	[Fact]
