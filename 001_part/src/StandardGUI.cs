@@ -247,7 +247,7 @@ public class StandardGUI : MonoBehaviour
 	public Vector3[] matPos = new Vector3[7]{new Vector3(-1.5f,0,0),new Vector3(1.5f,0,0),new Vector3(1.5f,0,0),new Vector3(1.5f,0,0),new Vector3(1.5f,0,0),new Vector3(1.5f,0,0),new Vector3(1.5f,0,0)};
 	public Vector3[] matScale = new Vector3[7]{Vector3.one,Vector3.one,Vector3.one,Vector3.one,Vector3.one,Vector3.one,Vector3.one};
 	
-	private Vector3 matpos;
+	private Vector3 matPixelPos;
 	
 	//------------------- GUI Specific Vars --------------
 	
@@ -445,12 +445,12 @@ public class StandardGUI : MonoBehaviour
 			// Without an assigned fader image, a 1x1 texture in faderColor is built and stretched
 			// over the screen.
 			faderImg = new Texture2D(1,1);
-			Color[] bgColors = faderImg.GetPixels();
-			for (int i=0;i<bgColors.Length;i++)
+			Color[] faderColors = faderImg.GetPixels();
+			for (int i=0;i<faderColors.Length;i++)
 			{
-				bgColors[i] = faderColor;
+				faderColors[i] = faderColor;
 			}
-			faderImg.SetPixels(bgColors);
+			faderImg.SetPixels(faderColors);
 			faderImg.Apply();
 		}
 	
@@ -645,18 +645,18 @@ public class StandardGUI : MonoBehaviour
 			
 			//If startValue isn't set before, find recently unlocked track
 			
-			int unlockedStatus = 0;
+			int lastUnlockedLevel = 0;
 			// Picks the highest index whose status is not locked, so the picker opens on the
 			// latest unlocked track unless a start value was set.
 			for (int n=0; n<levelStatus.Length; n++)
 			{	
 				if (levelStatus[n] >= 0)
 				{
-					unlockedStatus = n;
+					lastUnlockedLevel = n;
 				}
 			}
 			if (levelSelectionSwipeControl.startValue == 0)
-				levelSelectionSwipeControl.startValue = unlockedStatus;
+				levelSelectionSwipeControl.startValue = lastUnlockedLevel;
 		}
 		else levelSelectionSwipeControl.enabled = false;
 		
@@ -836,10 +836,10 @@ public class StandardGUI : MonoBehaviour
 
 		//Load Resources
 		
-		if (Debug.isDebugBuild) Debug.Log("Looking for GUISkin "+basePath+"" + mySkin.name);
+		if (Debug.isDebugBuild) Debug.Log("Looking for GUISkin "+basePath + mySkin.name);
 		// The skin is reloaded by name from the resolution folder. It replaces the inspector skin,
 		// so that skin's name must match a resource in both folders.
-		mySkin = Resources.Load(basePath+"" + mySkin.name) as GUISkin;
+		mySkin = Resources.Load(basePath + mySkin.name) as GUISkin;
 		
 		mainMenuTitleImg = Resources.Load(basePath+"StandardGUI/" + mainMenuTitleImgName) as Texture2D;
 		
@@ -1112,15 +1112,15 @@ private IEnumerator LoadResourcesAsync(string basePath)
 		//Record Level Impression
 		
 		Debug.Log("Recording Level Impression: " + motdURL + "/impressions_proxy.php");
-		WWWForm form1 = new WWWForm();
+		WWWForm form = new WWWForm();
 		
-		form1.AddField("X_AL_OP", "play");
-		form1.AddField("X_AL_DEVICE_ID", iPhoneSettings.uniqueIdentifier);
-		form1.AddField("X_AL_TRACK_ID", selectedLevel);
-		form1.AddField("X_AL_DIFFICULTY", difficultyIdentifiers[selectedDifficulty]);
-		form1.AddField("X_AL_CONTROL_TYPE", controlTypeIdentifiers[selectedControlType]);
+		form.AddField("X_AL_OP", "play");
+		form.AddField("X_AL_DEVICE_ID", iPhoneSettings.uniqueIdentifier);
+		form.AddField("X_AL_TRACK_ID", selectedLevel);
+		form.AddField("X_AL_DIFFICULTY", difficultyIdentifiers[selectedDifficulty]);
+		form.AddField("X_AL_CONTROL_TYPE", controlTypeIdentifiers[selectedControlType]);
 		
-		new WWW(motdURL + "/impressions_proxy.php", form1);
+		new WWW(motdURL + "/impressions_proxy.php", form);
 	
 			
 		yield return 0;
@@ -1485,13 +1485,13 @@ private IEnumerator LoadResourcesAsync(string basePath)
 			float currentAngle = matrixAngle;
 			
 			float startTime = Time.realtimeSinceStartup;
-			float durationVal = 1/duration;
+			float inverseDuration = 1/duration;
 			
 			while (Time.realtimeSinceStartup - startTime < duration)
 			{
 				// The angle eases with SmoothStep over real time, so it still animates while
 				// Time.timeScale is 0 during a pause.
-				matrixAngle = (Mathf.SmoothStep(currentAngle, targetVal, (Time.realtimeSinceStartup-startTime) * durationVal));
+				matrixAngle = (Mathf.SmoothStep(currentAngle, targetVal, (Time.realtimeSinceStartup-startTime) * inverseDuration));
 				yield return 0;
 			}
 			matrixAngle = targetVal;
@@ -1556,14 +1556,14 @@ private IEnumerator LoadResourcesAsync(string basePath)
 		float currentFOV = cam.fieldOfView;
 		
 		float startTime = Time.realtimeSinceStartup;
-		float durationVal = 1/duration;
+		float inverseDuration = 1/duration;
 		
 		if (Debug.isDebugBuild) 
 		    Debug.Log(currentFOV + " >> " + targetFOV);
 		
 		while (Time.realtimeSinceStartup - startTime < duration)
 		{
-			cam.fieldOfView = (Mathf.SmoothStep(currentFOV, targetFOV, (Time.realtimeSinceStartup-startTime) * durationVal));
+			cam.fieldOfView = (Mathf.SmoothStep(currentFOV, targetFOV, (Time.realtimeSinceStartup-startTime) * inverseDuration));
 			yield return 0;
 		}
 		cam.fieldOfView = targetFOV;
@@ -1596,11 +1596,11 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				float currentVal = Time.timeScale;
 				
 				float startTime = Time.realtimeSinceStartup;
-				float durationVal = 1/freezeTimeTransitionDuration;
+				float inverseDuration = 1/freezeTimeTransitionDuration;
 
 				while (Time.realtimeSinceStartup - startTime < freezeTimeTransitionDuration)
 				{
-					Time.timeScale = (Mathf.SmoothStep(currentVal, targetVal, (Time.realtimeSinceStartup-startTime) * durationVal));
+					Time.timeScale = (Mathf.SmoothStep(currentVal, targetVal, (Time.realtimeSinceStartup-startTime) * inverseDuration));
 					yield return 0;
 				}
 			}
@@ -1625,11 +1625,11 @@ private IEnumerator LoadResourcesAsync(string basePath)
 		float currentOpacity = currentFaderOpacity;
 		
 		float startTime = Time.realtimeSinceStartup;
-		float durationVal = 1/duration;
+		float inverseDuration = 1/duration;
 
 		while (Time.realtimeSinceStartup - startTime < duration)
 		{
-			currentFaderOpacity = (Mathf.SmoothStep(currentOpacity, targetVal, (Time.realtimeSinceStartup-startTime) * durationVal));
+			currentFaderOpacity = (Mathf.SmoothStep(currentOpacity, targetVal, (Time.realtimeSinceStartup-startTime) * inverseDuration));
 			yield return 0;
 		}
 		currentFaderOpacity = targetVal;
@@ -1640,11 +1640,11 @@ private IEnumerator LoadResourcesAsync(string basePath)
 		float currentOpacity = currentBGOpacity;
 		
 		float startTime = Time.realtimeSinceStartup;
-		float durationVal = 1/duration;
+		float inverseDuration = 1/duration;
 
 		while (Time.realtimeSinceStartup - startTime < duration)
 		{
-			currentBGOpacity = (Mathf.SmoothStep(currentOpacity, targetVal, (Time.realtimeSinceStartup-startTime) * durationVal));
+			currentBGOpacity = (Mathf.SmoothStep(currentOpacity, targetVal, (Time.realtimeSinceStartup-startTime) * inverseDuration));
 			yield return 0;
 		}
 		currentBGOpacity = targetVal;
@@ -1665,12 +1665,12 @@ private IEnumerator LoadResourcesAsync(string basePath)
 		float currentBottomBarPos = bottomBarPos;
 		
 		float startTime = Time.realtimeSinceStartup;
-		float durationVal = 1/duration;
+		float inverseDuration = 1/duration;
 		
 		while (Time.realtimeSinceStartup - startTime < duration)
 		{
-			topBarPos = (Mathf.SmoothStep(currentTopBarPos, topTarget, (Time.realtimeSinceStartup-startTime) * durationVal));
-			bottomBarPos = (Mathf.SmoothStep(currentBottomBarPos, bottomTarget, (Time.realtimeSinceStartup-startTime) * durationVal));
+			topBarPos = (Mathf.SmoothStep(currentTopBarPos, topTarget, (Time.realtimeSinceStartup-startTime) * inverseDuration));
+			bottomBarPos = (Mathf.SmoothStep(currentBottomBarPos, bottomTarget, (Time.realtimeSinceStartup-startTime) * inverseDuration));
 			
 			yield return 0;
 		}
@@ -1692,16 +1692,16 @@ private IEnumerator LoadResourcesAsync(string basePath)
 		
 		
 		float startTime = Time.realtimeSinceStartup;
-		float durationVal = 1/duration;
+		float inverseDuration = 1/duration;
 		
 		// Runs 0.1 s past the duration. The SmoothStep input is clamped at 1, so the extra frames
 		// hold the target before the final assignment.
 		while (Time.realtimeSinceStartup - startTime < duration+0.1f)
 		{
-			matPos[menuID].x = (Mathf.SmoothStep(currentMenuPos.x, targetPos.x, (Time.realtimeSinceStartup-startTime) * durationVal));
-			matPos[menuID].y = (Mathf.SmoothStep(currentMenuPos.y, targetPos.y, (Time.realtimeSinceStartup-startTime) * durationVal));
-			matPos[menuID].z = (Mathf.SmoothStep(currentMenuPos.z, targetPos.z, (Time.realtimeSinceStartup-startTime) * durationVal));
-			guiOpacity[menuID] = (Mathf.SmoothStep(currentOpacity, targetOpacity, (Time.realtimeSinceStartup-startTime) * durationVal));
+			matPos[menuID].x = (Mathf.SmoothStep(currentMenuPos.x, targetPos.x, (Time.realtimeSinceStartup-startTime) * inverseDuration));
+			matPos[menuID].y = (Mathf.SmoothStep(currentMenuPos.y, targetPos.y, (Time.realtimeSinceStartup-startTime) * inverseDuration));
+			matPos[menuID].z = (Mathf.SmoothStep(currentMenuPos.z, targetPos.z, (Time.realtimeSinceStartup-startTime) * inverseDuration));
+			guiOpacity[menuID] = (Mathf.SmoothStep(currentOpacity, targetOpacity, (Time.realtimeSinceStartup-startTime) * inverseDuration));
 			yield return 0;
 		}
 		
@@ -2035,8 +2035,8 @@ private IEnumerator LoadResourcesAsync(string basePath)
 			// fraction of the screen, and rotates it by the current angle. All menu rects are
 			// centre-relative because of this.
 			quat.eulerAngles = new Vector3(0f,0f, matrixAngle+offsetAngle);
-			matpos = new Vector3(Mathf.Round(Screen.width * (0.5f+globalPos.x)), Mathf.Round(Screen.height * (0.5f + globalPos.y)), globalPos.z);
-			GUI.matrix = Matrix4x4.TRS(matpos, quat, globalScale);
+			matPixelPos = new Vector3(Mathf.Round(Screen.width * (0.5f+globalPos.x)), Mathf.Round(Screen.height * (0.5f + globalPos.y)), globalPos.z);
+			GUI.matrix = Matrix4x4.TRS(matPixelPos, quat, globalScale);
 			guiMatrix = GUI.matrix;
 			
 			///////////// DRAW BACKGROUND /////////
@@ -2084,10 +2084,10 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				{
 					SetGuiAlpha(guiOpacity[0]);
 					quat.eulerAngles = matAngle[0];
-					matpos = new Vector3(Mathf.Round(Screen.width * matPos[0].x), Mathf.Round(Screen.height * matPos[0].y), matPos[0].z);
+					matPixelPos = new Vector3(Mathf.Round(Screen.width * matPos[0].x), Mathf.Round(Screen.height * matPos[0].y), matPos[0].z);
 					// Each menu's own transform is applied on top of the root matrix, so a menu
 					// slides and rotates with the whole GUI.
-					GUI.matrix = guiMatrix * Matrix4x4.TRS(matpos, quat, Vector3.Scale(matScale[0], globalScale));
+					GUI.matrix = guiMatrix * Matrix4x4.TRS(matPixelPos, quat, Vector3.Scale(matScale[0], globalScale));
 					
 					GUI.DrawTexture(mainMenuTitleRect, mainMenuTitleImg);
 					
@@ -2183,8 +2183,8 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				{
 					SetGuiAlpha(guiOpacity[1]);
 					quat.eulerAngles = matAngle[1];
-					matpos = new Vector3(Mathf.Round(Screen.width * matPos[1].x), Mathf.Round(Screen.height * matPos[1].y), matPos[1].z);
-					GUI.matrix = guiMatrix * Matrix4x4.TRS(matpos, quat, Vector3.Scale(matScale[1], globalScale));
+					matPixelPos = new Vector3(Mathf.Round(Screen.width * matPos[1].x), Mathf.Round(Screen.height * matPos[1].y), matPos[1].z);
+					GUI.matrix = guiMatrix * Matrix4x4.TRS(matPixelPos, quat, Vector3.Scale(matScale[1], globalScale));
 					
 
 					Rect titleRect;
@@ -2316,8 +2316,8 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				infoSwipeControl.controlEnabled = true;
 				SetGuiAlpha(guiOpacity[2]);
 				quat.eulerAngles = matAngle[2];
-				matpos = new Vector3(Mathf.Round(Screen.width * matPos[2].x), Mathf.Round(Screen.height * matPos[2].y), matPos[2].z);
-				GUI.matrix = guiMatrix * Matrix4x4.TRS(matpos, quat, Vector3.Scale(matScale[2], globalScale));
+				matPixelPos = new Vector3(Mathf.Round(Screen.width * matPos[2].x), Mathf.Round(Screen.height * matPos[2].y), matPos[2].z);
+				GUI.matrix = guiMatrix * Matrix4x4.TRS(matPixelPos, quat, Vector3.Scale(matScale[2], globalScale));
 				
 				Rect titleRect;
 				Rect button1Rect;
@@ -2362,15 +2362,15 @@ private IEnumerator LoadResourcesAsync(string basePath)
 						// This is the fraction of the way between the current page and its
 						// neighbour. It moves the page vertically and splits the opacity between
 						// the page and the page above or below it.
-						float tmpVal = (infoSwipeControl.smoothValue - infoSwipeControl.currentValue);
+						float swipeFraction = (infoSwipeControl.smoothValue - infoSwipeControl.currentValue);
 						
-						float imgPos = infoRect.y- (tmpVal) * infoRect.height;
+						float imgPos = infoRect.y- swipeFraction * infoRect.height;
 						
 						//Background
 						
-						if (infoSwipeControl.currentValue >= 0 && infoSwipeControl.currentValue < infoImg.Length && infoImg[infoSwipeControl.currentValue] && infoSwipeControl.currentValue >= 0 && infoSwipeControl.currentValue < infoImg.Length)
+						if (infoSwipeControl.currentValue >= 0 && infoSwipeControl.currentValue < infoImg.Length && infoImg[infoSwipeControl.currentValue])
 						{
-							SetGuiAlpha(1-Mathf.Abs(tmpVal));
+							SetGuiAlpha(1-Mathf.Abs(swipeFraction));
 							if (infoImg[infoSwipeControl.currentValue])
 							{
 								GUI.DrawTexture(new Rect(infoRect.x,imgPos,infoRect.width, infoRect.height), infoImg[infoSwipeControl.currentValue]);
@@ -2383,12 +2383,11 @@ private IEnumerator LoadResourcesAsync(string basePath)
 						
 						//Left image (Previous)
 						
-						SetGuiAlpha(-tmpVal);
+						SetGuiAlpha(-swipeFraction);
 						
 						if ((infoSwipeControl.currentValue-1) >= 0 && infoSwipeControl.currentValue-1 < infoImg.Length && infoImg[infoSwipeControl.currentValue-1])
 						{
-							Color myC = GUI.color;
-							if (myC.a > 0 && infoSwipeControl.currentValue-1 >= 0 && infoSwipeControl.currentValue-1 < infoImg.Length)
+							if (GUI.color.a > 0 && infoSwipeControl.currentValue-1 >= 0 && infoSwipeControl.currentValue-1 < infoImg.Length)
 							{
 								if (infoImg[infoSwipeControl.currentValue-1])
 								{
@@ -2400,12 +2399,11 @@ private IEnumerator LoadResourcesAsync(string basePath)
 						
 						//Right image (Next)
 						
-						SetGuiAlpha(tmpVal);
+						SetGuiAlpha(swipeFraction);
 						
 						if ((infoSwipeControl.currentValue+1) >= 0 && (infoSwipeControl.currentValue+1) < infoImg.Length && infoImg[infoSwipeControl.currentValue+1])
 						{
-							Color myC = GUI.color;
-							if (myC.a > 0 && infoSwipeControl.currentValue+1 < infoImg.Length && infoSwipeControl.currentValue+1 >= 0)
+							if (GUI.color.a > 0 && infoSwipeControl.currentValue+1 < infoImg.Length && infoSwipeControl.currentValue+1 >= 0)
 							{
 								if (infoImg[infoSwipeControl.currentValue+1])
 								{
@@ -2424,15 +2422,15 @@ private IEnumerator LoadResourcesAsync(string basePath)
 					BlackishGUI.Dots(new Vector2(0f, dotsHeight*scaleFactor), infoImg.Length, (int)(Mathf.Round(infoSwipeControl.smoothValue)),scaleFactor);
 					
 					
-					float tmpVal = (infoSwipeControl.smoothValue - Mathf.Round(infoSwipeControl.smoothValue));
+					float swipeFraction = (infoSwipeControl.smoothValue - Mathf.Round(infoSwipeControl.smoothValue));
 					
-					float imgPos = infoRect.x - (tmpVal) * infoRect.width;
+					float imgPos = infoRect.x - swipeFraction * infoRect.width;
 					
 					//Background
 					
 					if (Mathf.Round(infoSwipeControl.smoothValue) >= 0 && Mathf.Round(infoSwipeControl.smoothValue) < infoImg.Length)
 					{
-						SetGuiAlpha(1-Mathf.Abs(tmpVal));
+						SetGuiAlpha(1-Mathf.Abs(swipeFraction));
 						if (infoImg[((int)(Mathf.Round(infoSwipeControl.smoothValue)))])
 						{
 							GUI.DrawTexture(new Rect(imgPos,infoRect.y,infoRect.width, infoRect.height), infoImg[((int)(Mathf.Round(infoSwipeControl.smoothValue)))]);
@@ -2443,7 +2441,7 @@ private IEnumerator LoadResourcesAsync(string basePath)
 									
 					//Left image (Previous)			
 										
-					SetGuiAlpha(-tmpVal);
+					SetGuiAlpha(-swipeFraction);
 					
 					
 					if (GUI.color.a > 0 && (int)(Mathf.Round(infoSwipeControl.smoothValue))-1 >= 0 && ((int)(Mathf.Round(infoSwipeControl.smoothValue))-1 < infoImg.Length))
@@ -2458,7 +2456,7 @@ private IEnumerator LoadResourcesAsync(string basePath)
 						
 					//Right image (Next)
 					
-					SetGuiAlpha(tmpVal);
+					SetGuiAlpha(swipeFraction);
 
 					if (GUI.color.a > 0 && (Mathf.Round(infoSwipeControl.smoothValue))+1 < infoImg.Length && ((Mathf.Round(infoSwipeControl.smoothValue))+1 >= 0))
 					{
@@ -2526,8 +2524,8 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				levelSelectionSwipeControl.controlEnabled = true;
 				SetGuiAlpha(guiOpacity[3]);
 				quat.eulerAngles = matAngle[3];
-				matpos = new Vector3(Mathf.Round(Screen.width * matPos[3].x), Mathf.Round(Screen.height * matPos[3].y), matPos[3].z);
-				GUI.matrix = guiMatrix * Matrix4x4.TRS(matpos, quat, Vector3.Scale(matScale[3], globalScale));
+				matPixelPos = new Vector3(Mathf.Round(Screen.width * matPos[3].x), Mathf.Round(Screen.height * matPos[3].y), matPos[3].z);
+				GUI.matrix = guiMatrix * Matrix4x4.TRS(matPixelPos, quat, Vector3.Scale(matScale[3], globalScale));
 				
 				Rect titleRect;
 				Rect button1Rect;
@@ -2559,35 +2557,35 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				GUI.DrawTexture(bracketRightRect, bracketImg);
 				
 				levelSelectionSwipeControl.matrix = GUI.matrix;
-				// The selection is the swipe value rounded to the nearest item. tmpVal below is
+				// The selection is the swipe value rounded to the nearest item. swipeFraction below is
 				// the remaining fraction in -0.5..0.5, which drives the slide offset and the
 				// crossfade.
 				selectedLevel = (int)(Mathf.Round(levelSelectionSwipeControl.smoothValue));	
 				
 				BlackishGUI.Dots(new Vector2(0f, dotsHeight*scaleFactor), levelStatus, selectedLevel,scaleFactor);
 				
-				float tmpVal = (levelSelectionSwipeControl.smoothValue - Mathf.Round(levelSelectionSwipeControl.smoothValue));
+				float swipeFraction = (levelSelectionSwipeControl.smoothValue - Mathf.Round(levelSelectionSwipeControl.smoothValue));
 				
-				float imgPos = levelSelectionImgRect.x - (tmpVal) * levelSelectionImgRect.width;
+				float imgPos = levelSelectionImgRect.x - swipeFraction * levelSelectionImgRect.width;
 				
 				//Background
 				
 				if (selectedLevel >= 0 && selectedLevel < levelImg.Length)
 				{
-					SetGuiAlpha(1-Mathf.Abs(tmpVal));
-					if (levelImg[((int)(selectedLevel))])
+					SetGuiAlpha(1-Mathf.Abs(swipeFraction));
+					if (levelImg[selectedLevel])
 					{
-						GUI.DrawTexture(new Rect(imgPos,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImg[((int)(selectedLevel))]);
+						GUI.DrawTexture(new Rect(imgPos,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImg[selectedLevel]);
 					}
 					// Overlay State
 
-					if (levelImgOverlayLocked && levelStatus[((int)(selectedLevel))] == -1)
+					if (levelImgOverlayLocked && levelStatus[selectedLevel] == -1)
 					{
 						GUI.DrawTexture(new Rect(imgPos,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImgOverlayLocked);
 					}
 					else
 					{
-						if (levelImgOverlayComplete && levelStatus[((int)(selectedLevel))] == 1)
+						if (levelImgOverlayComplete && levelStatus[selectedLevel] == 1)
 						{
 							GUI.DrawTexture(new Rect(imgPos,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImgOverlayComplete);
 						}
@@ -2596,24 +2594,24 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				
 				//Left image (Previous)
 				
-				SetGuiAlpha(-tmpVal);
+				SetGuiAlpha(-swipeFraction);
 				
 				if (GUI.color.a > 0 && selectedLevel-1 >= 0 && selectedLevel-1 < levelImg.Length)
 				{
-					if (levelImg[((int)(selectedLevel)) -1])
+					if (levelImg[selectedLevel -1])
 					{
-						GUI.DrawTexture(new Rect(imgPos - levelSelectionImgRect.width ,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImg[((int)(selectedLevel)) -1]);
+						GUI.DrawTexture(new Rect(imgPos - levelSelectionImgRect.width ,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImg[selectedLevel -1]);
 					}
 				
 					// Overlay State
 
-					if (levelImgOverlayLocked && levelStatus[((int)(selectedLevel))-1] == -1)
+					if (levelImgOverlayLocked && levelStatus[selectedLevel-1] == -1)
 					{
 						GUI.DrawTexture(new Rect(imgPos - levelSelectionImgRect.width ,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImgOverlayLocked);
 					}
 					else
 					{
-						if (levelImgOverlayComplete && levelStatus[((int)(selectedLevel))-1] == 1)
+						if (levelImgOverlayComplete && levelStatus[selectedLevel-1] == 1)
 						{
 							GUI.DrawTexture(new Rect(imgPos - levelSelectionImgRect.width ,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImgOverlayComplete);
 						}
@@ -2622,24 +2620,24 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				
 				//Right image (Next)
 				
-				SetGuiAlpha(tmpVal);
+				SetGuiAlpha(swipeFraction);
 				
 				if (GUI.color.a > 0 && selectedLevel+1 < levelImg.Length && selectedLevel+1 >= 0)
 				{
-					if (levelImg[((int)(selectedLevel)) +1])
+					if (levelImg[selectedLevel +1])
 					{
-						GUI.DrawTexture(new Rect(imgPos + levelSelectionImgRect.width ,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImg[((int)(selectedLevel)) +1]);
+						GUI.DrawTexture(new Rect(imgPos + levelSelectionImgRect.width ,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImg[selectedLevel +1]);
 					}
 				
 					// Overlay State
 
-					if (levelImgOverlayLocked && levelStatus[((int)(selectedLevel))+1] == -1)
+					if (levelImgOverlayLocked && levelStatus[selectedLevel+1] == -1)
 					{
 						GUI.DrawTexture(new Rect(imgPos + levelSelectionImgRect.width ,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImgOverlayLocked);
 					}
 					else
 					{
-						if (levelImgOverlayComplete && levelStatus[((int)(selectedLevel))+1] == 1)
+						if (levelImgOverlayComplete && levelStatus[selectedLevel+1] == 1)
 						{
 							GUI.DrawTexture(new Rect(imgPos + levelSelectionImgRect.width ,levelSelectionImgRect.y,levelSelectionImgRect.width, levelSelectionImgRect.height), levelImgOverlayComplete);
 						}
@@ -2672,14 +2670,14 @@ private IEnumerator LoadResourcesAsync(string basePath)
 					{
 						buttonWasClicked = false;
 						AudioController.inst.PlaySound(1);
-						string tmpName;
+						string highScoreKey;
 						for (int n=0; n<difficultyIdentifiers.Length; n++)
 						{
 							// High scores are read per difficulty under keys like
 							// "HighScoreTrack<scene>-Easy", so the difficulty screen can show
 							// them.
-							tmpName = "HighScoreTrack" + levelSceneNames[selectedLevel] + "-" + difficultyIdentifiers[n];
-							highScores[n] = PlayerPrefs.GetInt(tmpName);
+							highScoreKey = "HighScoreTrack" + levelSceneNames[selectedLevel] + "-" + difficultyIdentifiers[n];
+							highScores[n] = PlayerPrefs.GetInt(highScoreKey);
 						}
 						PlayerPrefs.SetString("TrackID", levelSceneNames[selectedLevel]);
 						PlayerPrefs.SetString("TrackTitle", levelSongNames[selectedLevel]);
@@ -2707,8 +2705,8 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				difficultySelectionSwipeControl.controlEnabled = true;
 				SetGuiAlpha(guiOpacity[4]);
 				quat.eulerAngles = matAngle[4];
-				matpos = new Vector3(Mathf.Round(Screen.width * matPos[4].x), Mathf.Round(Screen.height * matPos[4].y), matPos[4].z);
-				GUI.matrix = guiMatrix * Matrix4x4.TRS(matpos, quat, Vector3.Scale(matScale[4], globalScale));
+				matPixelPos = new Vector3(Mathf.Round(Screen.width * matPos[4].x), Mathf.Round(Screen.height * matPos[4].y), matPos[4].z);
+				GUI.matrix = guiMatrix * Matrix4x4.TRS(matPixelPos, quat, Vector3.Scale(matScale[4], globalScale));
 				
 				Rect titleRect;
 				Rect button1Rect;
@@ -2744,30 +2742,30 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				
 				BlackishGUI.Dots(new Vector2(0f, dotsHeight*scaleFactor), difficultyStatus, selectedDifficulty,scaleFactor);
 				
-				float tmpVal = (difficultySelectionSwipeControl.smoothValue - Mathf.Round(difficultySelectionSwipeControl.smoothValue));
+				float swipeFraction = (difficultySelectionSwipeControl.smoothValue - Mathf.Round(difficultySelectionSwipeControl.smoothValue));
 				
-				float imgPos = difficultySelectionImgRect.x - (tmpVal) * difficultySelectionImgRect.width;
+				float imgPos = difficultySelectionImgRect.x - swipeFraction * difficultySelectionImgRect.width;
 				
 				//Background
 				
 				if (selectedDifficulty >= 0 && selectedDifficulty < difficultyImg.Length)
 				{
-					SetGuiAlpha(1-Mathf.Abs(tmpVal));
-					if (difficultyImg[((int)(selectedDifficulty))])
+					SetGuiAlpha(1-Mathf.Abs(swipeFraction));
+					if (difficultyImg[selectedDifficulty])
 					{
-						GUI.DrawTexture(new Rect(imgPos,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImg[((int)(selectedDifficulty))]);
+						GUI.DrawTexture(new Rect(imgPos,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImg[selectedDifficulty]);
 					}
 					
 					
 					// Overlay State
 
-					if (difficultyImgOverlayLocked && difficultyStatus[((int)(selectedDifficulty))] == -1)
+					if (difficultyImgOverlayLocked && difficultyStatus[selectedDifficulty] == -1)
 					{
 						GUI.DrawTexture(new Rect(imgPos,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImgOverlayLocked);
 					}
 					else
 					{
-						if (difficultyImgOverlayComplete && difficultyStatus[((int)(selectedDifficulty))] == 1)
+						if (difficultyImgOverlayComplete && difficultyStatus[selectedDifficulty] == 1)
 						{
 							GUI.DrawTexture(new Rect(imgPos,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImgOverlayComplete);
 						}
@@ -2778,24 +2776,24 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				
 				//Left image (Previous)
 				
-				SetGuiAlpha(-tmpVal);
+				SetGuiAlpha(-swipeFraction);
 				
 				if (GUI.color.a > 0 && selectedDifficulty-1 >= 0 && selectedDifficulty-1 < difficultyImg.Length)
 				{
-					if (difficultyImg[((int)(selectedDifficulty)) -1])
+					if (difficultyImg[selectedDifficulty -1])
 					{
-						GUI.DrawTexture(new Rect(imgPos - difficultySelectionImgRect.width ,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImg[((int)(selectedDifficulty)) -1]);
+						GUI.DrawTexture(new Rect(imgPos - difficultySelectionImgRect.width ,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImg[selectedDifficulty -1]);
 					}
 					
 					// Overlay State
 
-					if (difficultyImgOverlayLocked && difficultyStatus[((int)(selectedDifficulty))-1] == -1)
+					if (difficultyImgOverlayLocked && difficultyStatus[selectedDifficulty-1] == -1)
 					{
 						GUI.DrawTexture(new Rect(imgPos - difficultySelectionImgRect.width ,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImgOverlayLocked);
 					}
 					else
 					{
-						if (difficultyImgOverlayComplete && difficultyStatus[((int)(selectedDifficulty))-1] == 1)
+						if (difficultyImgOverlayComplete && difficultyStatus[selectedDifficulty-1] == 1)
 						{
 							GUI.DrawTexture(new Rect(imgPos - difficultySelectionImgRect.width ,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImgOverlayComplete);
 						}
@@ -2806,24 +2804,24 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				
 				//Right image (Next)
 				
-				SetGuiAlpha(tmpVal);
+				SetGuiAlpha(swipeFraction);
 				
 				if (GUI.color.a > 0 && selectedDifficulty+1 < difficultyImg.Length && selectedDifficulty+1 >= 0)
 				{
-					if (difficultyImg[((int)(selectedDifficulty)) +1])
+					if (difficultyImg[selectedDifficulty +1])
 					{
-						GUI.DrawTexture(new Rect(imgPos + difficultySelectionImgRect.width ,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImg[((int)(selectedDifficulty)) +1]);
+						GUI.DrawTexture(new Rect(imgPos + difficultySelectionImgRect.width ,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImg[selectedDifficulty +1]);
 					}
 					
 					// Overlay State
 
-					if (difficultyImgOverlayLocked && difficultyStatus[((int)(selectedDifficulty))+1] == -1)
+					if (difficultyImgOverlayLocked && difficultyStatus[selectedDifficulty+1] == -1)
 					{
 						GUI.DrawTexture(new Rect(imgPos + difficultySelectionImgRect.width ,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImgOverlayLocked);
 					}
 					else
 					{
-						if (difficultyImgOverlayComplete && difficultyStatus[((int)(selectedDifficulty))+1] == 1)
+						if (difficultyImgOverlayComplete && difficultyStatus[selectedDifficulty+1] == 1)
 						{
 							GUI.DrawTexture(new Rect(imgPos + difficultySelectionImgRect.width ,difficultySelectionImgRect.y,difficultySelectionImgRect.width, difficultySelectionImgRect.height), difficultyImgOverlayComplete);
 						}
@@ -2878,8 +2876,8 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				controlTypeSelectionSwipeControl.controlEnabled = true;
 				SetGuiAlpha(guiOpacity[5]);
 				quat.eulerAngles = matAngle[5];
-				matpos = new Vector3(Mathf.Round(Screen.width * matPos[5].x), Mathf.Round(Screen.height * matPos[5].y), matPos[5].z);
-				GUI.matrix = guiMatrix * Matrix4x4.TRS(matpos, quat, Vector3.Scale(matScale[5], globalScale));
+				matPixelPos = new Vector3(Mathf.Round(Screen.width * matPos[5].x), Mathf.Round(Screen.height * matPos[5].y), matPos[5].z);
+				GUI.matrix = guiMatrix * Matrix4x4.TRS(matPixelPos, quat, Vector3.Scale(matScale[5], globalScale));
 				
 				Rect titleRect;
 				Rect button1Rect;
@@ -2915,42 +2913,42 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				
 				BlackishGUI.Dots(new Vector2(0f, dotsHeight*scaleFactor), controlTypeStatus, selectedControlType, scaleFactor);
 				
-				float tmpVal = (controlTypeSelectionSwipeControl.smoothValue - Mathf.Round(controlTypeSelectionSwipeControl.smoothValue));
+				float swipeFraction = (controlTypeSelectionSwipeControl.smoothValue - Mathf.Round(controlTypeSelectionSwipeControl.smoothValue));
 				
-				float imgPos = controlTypeSelectionImgRect.x - (tmpVal) * controlTypeSelectionImgRect.width;
+				float imgPos = controlTypeSelectionImgRect.x - swipeFraction * controlTypeSelectionImgRect.width;
 				
 				//Background
 				
 				if (selectedControlType >= 0 && selectedControlType < controlTypeImg.Length)
 				{
-					SetGuiAlpha(1-Mathf.Abs(tmpVal));
-					if (controlTypeImg[((int)(selectedControlType))])
+					SetGuiAlpha(1-Mathf.Abs(swipeFraction));
+					if (controlTypeImg[selectedControlType])
 					{
-						GUI.DrawTexture(new Rect(imgPos,controlTypeSelectionImgRect.y,controlTypeSelectionImgRect.width, controlTypeSelectionImgRect.height), controlTypeImg[((int)(selectedControlType))]);
+						GUI.DrawTexture(new Rect(imgPos,controlTypeSelectionImgRect.y,controlTypeSelectionImgRect.width, controlTypeSelectionImgRect.height), controlTypeImg[selectedControlType]);
 					}
 				}
 				
 				//Left image (Previous)
 				
-				SetGuiAlpha(-tmpVal);
+				SetGuiAlpha(-swipeFraction);
 				
 				if (GUI.color.a > 0 && selectedControlType-1 >= 0 && selectedControlType-1 < controlTypeImg.Length)
 				{
-					if (controlTypeImg[((int)(selectedControlType)) -1])
+					if (controlTypeImg[selectedControlType -1])
 					{
-						GUI.DrawTexture(new Rect(imgPos - controlTypeSelectionImgRect.width ,controlTypeSelectionImgRect.y,controlTypeSelectionImgRect.width, controlTypeSelectionImgRect.height), controlTypeImg[((int)(selectedControlType)) -1]);
+						GUI.DrawTexture(new Rect(imgPos - controlTypeSelectionImgRect.width ,controlTypeSelectionImgRect.y,controlTypeSelectionImgRect.width, controlTypeSelectionImgRect.height), controlTypeImg[selectedControlType -1]);
 					}
 				}
 				
 				//Right image (Next)
 				
-				SetGuiAlpha(tmpVal);
+				SetGuiAlpha(swipeFraction);
 				
 				if (GUI.color.a > 0 && selectedControlType+1 < controlTypeImg.Length && selectedControlType+1 >= 0)
 				{
-					if (controlTypeImg[((int)(selectedControlType)) +1])
+					if (controlTypeImg[selectedControlType +1])
 					{
-						GUI.DrawTexture(new Rect(imgPos + controlTypeSelectionImgRect.width ,controlTypeSelectionImgRect.y,controlTypeSelectionImgRect.width, controlTypeSelectionImgRect.height), controlTypeImg[((int)(selectedControlType)) +1]);
+						GUI.DrawTexture(new Rect(imgPos + controlTypeSelectionImgRect.width ,controlTypeSelectionImgRect.y,controlTypeSelectionImgRect.width, controlTypeSelectionImgRect.height), controlTypeImg[selectedControlType +1]);
 					}
 				}
 				
@@ -2992,8 +2990,8 @@ private IEnumerator LoadResourcesAsync(string basePath)
 				creditsSwipeControl.controlEnabled = true;
 				SetGuiAlpha(guiOpacity[6]);
 				quat.eulerAngles = matAngle[6];
-				matpos = new Vector3(Mathf.Round(Screen.width * matPos[6].x), Mathf.Round(Screen.height * matPos[6].y), matPos[6].z);
-				GUI.matrix = guiMatrix * Matrix4x4.TRS(matpos, quat, Vector3.Scale(matScale[6], globalScale));
+				matPixelPos = new Vector3(Mathf.Round(Screen.width * matPos[6].x), Mathf.Round(Screen.height * matPos[6].y), matPos[6].z);
+				GUI.matrix = guiMatrix * Matrix4x4.TRS(matPixelPos, quat, Vector3.Scale(matScale[6], globalScale));
 				
 				Rect titleRect;
 				Rect button1Rect;
@@ -3084,15 +3082,15 @@ private IEnumerator LoadResourcesAsync(string basePath)
 						
 						if (creditsSwipeControl.currentValue >= 0 && creditsSwipeControl.smoothValue <= creditsSwipeControl.maxValue + 0.9f)
 						{
-							float tmpVal = (creditsSwipeControl.smoothValue - creditsSwipeControl.currentValue);
+							float swipeFraction = (creditsSwipeControl.smoothValue - creditsSwipeControl.currentValue);
 							
-							float imgPos = creditsRect.y- (tmpVal) * creditsRect.height;
+							float imgPos = creditsRect.y- swipeFraction * creditsRect.height;
 							
 							//Background
 							
-							if (creditsSwipeControl.currentValue >= 0 && creditsSwipeControl.currentValue < creditsImg.Length && creditsImg[creditsSwipeControl.currentValue] && creditsSwipeControl.currentValue >= 0 && creditsSwipeControl.currentValue < creditsImg.Length)
+							if (creditsSwipeControl.currentValue >= 0 && creditsSwipeControl.currentValue < creditsImg.Length && creditsImg[creditsSwipeControl.currentValue])
 							{
-								SetGuiAlpha(1-Mathf.Abs(tmpVal));
+								SetGuiAlpha(1-Mathf.Abs(swipeFraction));
 								if (creditsImg[creditsSwipeControl.currentValue])
 								{
 									GUI.DrawTexture(new Rect(creditsRect.x,imgPos,creditsRect.width, creditsRect.height), creditsImg[creditsSwipeControl.currentValue]);
@@ -3101,12 +3099,11 @@ private IEnumerator LoadResourcesAsync(string basePath)
 							
 							//Left image (Previous)
 							
-							SetGuiAlpha(-tmpVal);
+							SetGuiAlpha(-swipeFraction);
 							
 							if ((creditsSwipeControl.currentValue-1) >= 0 && creditsSwipeControl.currentValue-1 < creditsImg.Length && creditsImg[creditsSwipeControl.currentValue-1])
 							{
-								Color myC = GUI.color;
-								if (myC.a > 0 && creditsSwipeControl.currentValue-1 >= 0 && creditsSwipeControl.currentValue-1 < creditsImg.Length && creditsImg[creditsSwipeControl.currentValue-1])
+								if (GUI.color.a > 0 && creditsSwipeControl.currentValue-1 >= 0 && creditsSwipeControl.currentValue-1 < creditsImg.Length && creditsImg[creditsSwipeControl.currentValue-1])
 								{
 									GUI.DrawTexture(new Rect(creditsRect.x,imgPos - creditsRect.height ,creditsRect.width, creditsRect.height), creditsImg[creditsSwipeControl.currentValue-1]);
 								}
@@ -3114,12 +3111,11 @@ private IEnumerator LoadResourcesAsync(string basePath)
 							
 							//Right image (Next)
 							
-							SetGuiAlpha(tmpVal);
+							SetGuiAlpha(swipeFraction);
 							
 							if ((creditsSwipeControl.currentValue+1) >= 0 && (creditsSwipeControl.currentValue+1) < creditsImg.Length && creditsImg[creditsSwipeControl.currentValue+1])
 							{
-								Color myC = GUI.color;
-								if (myC.a > 0 && creditsSwipeControl.currentValue+1 < creditsImg.Length && creditsSwipeControl.currentValue+1 >= 0 && creditsImg[creditsSwipeControl.currentValue+1])
+								if (GUI.color.a > 0 && creditsSwipeControl.currentValue+1 < creditsImg.Length && creditsSwipeControl.currentValue+1 >= 0 && creditsImg[creditsSwipeControl.currentValue+1])
 								{
 									GUI.DrawTexture(new Rect(creditsRect.x,imgPos + creditsRect.height ,creditsRect.width, creditsRect.height), creditsImg[creditsSwipeControl.currentValue+1]);
 								}
@@ -3134,15 +3130,15 @@ private IEnumerator LoadResourcesAsync(string basePath)
 						BlackishGUI.Dots(new Vector2(0f, dotsHeight*scaleFactor), creditsImg.Length, (int)(Mathf.Round(creditsSwipeControl.smoothValue)),scaleFactor);
 						
 						
-						float tmpVal = (creditsSwipeControl.smoothValue - Mathf.Round(creditsSwipeControl.smoothValue));
+						float swipeFraction = (creditsSwipeControl.smoothValue - Mathf.Round(creditsSwipeControl.smoothValue));
 						
-						float imgPos = creditsRect.x - (tmpVal) * creditsRect.width;
+						float imgPos = creditsRect.x - swipeFraction * creditsRect.width;
 						
 						//Background
 						
 						if (Mathf.Round(creditsSwipeControl.smoothValue) >= 0 && Mathf.Round(creditsSwipeControl.smoothValue) < creditsImg.Length)
 						{
-							SetGuiAlpha(1-Mathf.Abs(tmpVal));
+							SetGuiAlpha(1-Mathf.Abs(swipeFraction));
 							if (creditsImg[((int)(Mathf.Round(creditsSwipeControl.smoothValue)))])
 							{
 								GUI.DrawTexture(new Rect(imgPos,creditsRect.y,creditsRect.width, creditsRect.height), creditsImg[((int)(Mathf.Round(creditsSwipeControl.smoothValue)))]);
@@ -3151,7 +3147,7 @@ private IEnumerator LoadResourcesAsync(string basePath)
 										
 						//Left image (Previous)			
 											
-						SetGuiAlpha(-tmpVal);
+						SetGuiAlpha(-swipeFraction);
 						
 						
 						if (GUI.color.a > 0 && ((int)(Mathf.Round(creditsSwipeControl.smoothValue)))-1 >= 0 && ((int)(Mathf.Round(creditsSwipeControl.smoothValue)))-1 < creditsImg.Length && creditsImg[((int)(Mathf.Round(creditsSwipeControl.smoothValue)))-1])
@@ -3161,7 +3157,7 @@ private IEnumerator LoadResourcesAsync(string basePath)
 							
 						//Right image (Next)
 						
-						SetGuiAlpha(tmpVal);
+						SetGuiAlpha(swipeFraction);
 
 						if (GUI.color.a > 0 && (Mathf.Round(creditsSwipeControl.smoothValue))+1 < creditsImg.Length && (Mathf.Round(creditsSwipeControl.smoothValue))+1 >= 0 && creditsImg[(int)(Mathf.Round(creditsSwipeControl.smoothValue))+1])
 						{
@@ -3253,8 +3249,8 @@ private IEnumerator LoadResourcesAsync(string basePath)
 		if (showInGamePauseButton && pauseButtonImg && currentBGOpacity < 1)
 		{
 			quat.eulerAngles = new Vector3(0f,0f,matrixAngle);
-			matpos = new Vector3(Mathf.Round(Screen.width * 0.5f), Mathf.Round(Screen.height * 0.5f), globalPos.z);
-			GUI.matrix = Matrix4x4.TRS(matpos, quat, globalScale);
+			matPixelPos = new Vector3(Mathf.Round(Screen.width * 0.5f), Mathf.Round(Screen.height * 0.5f), globalPos.z);
+			GUI.matrix = Matrix4x4.TRS(matPixelPos, quat, globalScale);
 			
 			// Landscape swaps width and height because the matrix is rotated 90 degrees, which
 			// keeps the button in the top-right corner after rotation.
