@@ -1578,7 +1578,7 @@ public class TrackRacer : MonoBehaviour
 			if (!pauseLock)
 			{
 				pauseLock = true;
-				if (myTimeSinceLevelLoad >= 8)
+				if (myTimeSinceLevelLoad >= TIME_PLAYER_GETS_CONTROL)
 				{
 					ALStreamingAudioPlugin.Pause();
 					musicTracks[0].Pause();
@@ -1589,7 +1589,7 @@ public class TrackRacer : MonoBehaviour
 		}
 		if (pauseLock)
 		{
-			if (myTimeSinceLevelLoad >= 8)
+			if (myTimeSinceLevelLoad >= TIME_PLAYER_GETS_CONTROL)
 			{
 				musicTracks[0].volume = 1 * GameController.musicVolume;
 				ALStreamingAudioPlugin.Play();
@@ -1641,7 +1641,7 @@ public class TrackRacer : MonoBehaviour
 		
 		// Spawning begins at 6 s. Each kind spawns a fixed lead time before its event, set by the
 		// padding values.
-		if(midiData != null && myTimeSinceLevelLoad >= 6)
+		if(midiData != null && myTimeSinceLevelLoad >= TIME_START_SPAWNING_SPHERES)
 		{
 			while(!bPowerupEventListDone && musicTimer >= nextPowerupEvent.EventTime - initialEventPadding)
 			{
@@ -1910,7 +1910,7 @@ public class TrackRacer : MonoBehaviour
 		spawnedObject = Instantiate(GeometrySpawnObjects[geometry_index].prefabName, pos, rot) as GameObject;
 		// Objects spawned during the intro get 8 extra seconds of life to make up for the time
 		// before the race starts.
-		if(myTimeSinceLevelLoad < 8)
+		if(myTimeSinceLevelLoad < TIME_PLAYER_GETS_CONTROL)
 		{
 			AutoDestruct ad = spawnedObject.GetComponent(typeof(AutoDestruct)) as AutoDestruct;
 			if(ad != null)
@@ -2341,7 +2341,7 @@ public class TrackRacer : MonoBehaviour
 		ProcessInput();
 		
 		// Refresh screen countdown timer
-		if(myTimeSinceLevelLoad < 8 || finishedLevel)
+		if(myTimeSinceLevelLoad < TIME_PLAYER_GETS_CONTROL || finishedLevel)
 		{
 			// Show the congradulations text.
 			if(finishedLevel && !finishedLevelText)
@@ -2351,7 +2351,7 @@ public class TrackRacer : MonoBehaviour
 			}
 			
 			// Stop game when on the grid.
-			if(myTimeSinceLevelLoad < 4)
+			if(myTimeSinceLevelLoad < TIME_DISPLAY_READY_START)
 			{
 				if(!countdown[0])
 				{
@@ -2364,7 +2364,7 @@ public class TrackRacer : MonoBehaviour
 					InitStartText(temp, Color.white, 1, 3, 1, 0.99f);
 					countdown[0] = true;
 				}
-				if(myTimeSinceLevelLoad > 2 && !countdown[1])
+				if(myTimeSinceLevelLoad > TIME_PLAY_ONESHOT && !countdown[1])
 				{
 					Camera.main.audio.Stop();
 					// The charge sound is skipped while setup is running at half time scale.
@@ -2373,7 +2373,7 @@ public class TrackRacer : MonoBehaviour
 					countdown[1] = true;
 				}
 				// Hide all ui elements.
-				if(myTimeSinceLevelLoad < 3)
+				if(myTimeSinceLevelLoad < TIME_DISPLAY_ARTISTSONG_END)
 				{
 					if(!gameLoaded)
 					{
@@ -2393,7 +2393,7 @@ public class TrackRacer : MonoBehaviour
 				return;
 			}
 			// Fade up on main camera.
-			else if(myTimeSinceLevelLoad < 6)
+			else if(myTimeSinceLevelLoad < TIME_DISPLAY_READY_END)
 			{
 				if(!countdown[2])
 				{
@@ -2402,7 +2402,7 @@ public class TrackRacer : MonoBehaviour
 				}
 			}
 			// Play readygo sound and fade camera up.
-			else if (myTimeSinceLevelLoad < 8)
+			else if (myTimeSinceLevelLoad < TIME_PLAYER_GETS_CONTROL)
 			{
 				if(!countdown[3])
 				{
@@ -2932,11 +2932,11 @@ public class TrackRacer : MonoBehaviour
 	private void UpdateMainCamera()
 	{
 		PositionGameCamera();
-		if(myTimeSinceLevelLoad < 8 && flythroughController != null)
+		if(myTimeSinceLevelLoad < TIME_PLAYER_GETS_CONTROL && flythroughController != null)
 		{
 			Transform fcTransform = flythroughController.transform;
 			// From 6 s to 8 s the camera blends linearly from the flythrough to the game camera.
-			float lerpValue = Mathf.Clamp((myTimeSinceLevelLoad - 6) * 0.5f, 0, 1);
+			float lerpValue = Mathf.Clamp((myTimeSinceLevelLoad - TIME_CAMERA_FINAL_LERP) * 0.5f, 0, 1);
 			cameraTransform.position = Vector3.Lerp(fcTransform.position, destCameraPosition, lerpValue);
 			cameraTransform.rotation = Quaternion.Slerp(fcTransform.rotation, destCameraRotation, lerpValue);
 		}
