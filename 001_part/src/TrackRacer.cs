@@ -126,7 +126,7 @@ public class TrackRacer : MonoBehaviour
 	
 	
 	// Vars for BillBoards
-	private int nextBillboardEventIndex = 0;
+	private int billboardIndex = 0;
 	public GameObject[] BillboardObjects;
 	public GameObject BillboardCamera;
 	private float billboardFadeValue = 0;
@@ -267,7 +267,7 @@ public class TrackRacer : MonoBehaviour
 	}
 	//Device tilt management
 	float deviceTiltY;
-	float deviceTiltCos;
+	float tiltInput;
 	float[] devicePrevTiltArrayX;
 	float[] devicePrevTiltArrayY;
 	private const int prevTiltArraySize = 4;
@@ -764,13 +764,13 @@ public class TrackRacer : MonoBehaviour
 			// Sound assets.
 			musicTracks[0] = cameraTransform.Find("Music Track 1").gameObject.GetComponent(typeof(AudioSource)) as AudioSource;
 			soundEffects = new AudioClip[7];
-			soundEffects[0] = Resources.Load("Sounds/PPG4_effect_1_compressed") as AudioClip;;
-			soundEffects[1] = Resources.Load("Sounds/PPG4_effect_2_compressed") as AudioClip;;
-			soundEffects[2] = Resources.Load("Sounds/PPG4_effect_3_compressed") as AudioClip;;
-			soundEffects[3] = Resources.Load("Sounds/PPG4_effect_4_compressed") as AudioClip;;
-			soundEffects[4] = Resources.Load("Sounds/PPG4_effect_5_compressed") as AudioClip;;
-			soundEffects[5] = Resources.Load("Sounds/PPG4_effect_6_compressed") as AudioClip;;
-			soundEffects[6] = Resources.Load("Sounds/PPG4_effect_7_compressed") as AudioClip;;
+			soundEffects[0] = Resources.Load("Sounds/PPG4_effect_1_compressed") as AudioClip;
+			soundEffects[1] = Resources.Load("Sounds/PPG4_effect_2_compressed") as AudioClip;
+			soundEffects[2] = Resources.Load("Sounds/PPG4_effect_3_compressed") as AudioClip;
+			soundEffects[3] = Resources.Load("Sounds/PPG4_effect_4_compressed") as AudioClip;
+			soundEffects[4] = Resources.Load("Sounds/PPG4_effect_5_compressed") as AudioClip;
+			soundEffects[5] = Resources.Load("Sounds/PPG4_effect_6_compressed") as AudioClip;
+			soundEffects[6] = Resources.Load("Sounds/PPG4_effect_7_compressed") as AudioClip;
 			if(Debug.isDebugBuild)
 				Debug.Log("track racer 2: " + Time.realtimeSinceStartup);
 			GameController.IncrementProgressBar();
@@ -810,12 +810,12 @@ public class TrackRacer : MonoBehaviour
 			LoadAsset.DLC.assetBundle.Unload(false);
 			LoadAsset.DLC.Dispose();
 
-			maxSpeedClip = Resources.Load("Sounds/Missile_Rip_By2_compressed") as AudioClip;;
+			maxSpeedClip = Resources.Load("Sounds/Missile_Rip_By2_compressed") as AudioClip;
 			chimeClip = Resources.Load("Sounds/chime up") as AudioClip;
 			if(GameController.IsDeviceAdvanced())
 			{
-				powerUpClip = Resources.Load("Sounds/energy_charge_gun_slow_compressed") as AudioClip;;
-				spaceAmbience = Resources.Load("Sounds/Space Ambience - short_compressed") as AudioClip;;
+				powerUpClip = Resources.Load("Sounds/energy_charge_gun_slow_compressed") as AudioClip;
+				spaceAmbience = Resources.Load("Sounds/Space Ambience - short_compressed") as AudioClip;
 			}
 			FanfareCheveron = Resources.Load("FX/Particles/Chevron Parent") as GameObject;
 			FanfareParticles = Resources.Load("FX/Particles/Fanfare Particles") as GameObject;
@@ -938,27 +938,27 @@ public class TrackRacer : MonoBehaviour
 			soundEffects = new AudioClip[7];
 		if(soundEffects[0] == null)
 		{
-			soundEffects[0] = Resources.Load("Sounds/PPG4_effect_1_compressed") as AudioClip;;
-			soundEffects[1] = Resources.Load("Sounds/PPG4_effect_2_compressed") as AudioClip;;
-			soundEffects[2] = Resources.Load("Sounds/PPG4_effect_3_compressed") as AudioClip;;
-			soundEffects[3] = Resources.Load("Sounds/PPG4_effect_4_compressed") as AudioClip;;
-			soundEffects[4] = Resources.Load("Sounds/PPG4_effect_5_compressed") as AudioClip;;
-			soundEffects[5] = Resources.Load("Sounds/PPG4_effect_6_compressed") as AudioClip;;
-			soundEffects[6] = Resources.Load("Sounds/PPG4_effect_7_compressed") as AudioClip;;
+			soundEffects[0] = Resources.Load("Sounds/PPG4_effect_1_compressed") as AudioClip;
+			soundEffects[1] = Resources.Load("Sounds/PPG4_effect_2_compressed") as AudioClip;
+			soundEffects[2] = Resources.Load("Sounds/PPG4_effect_3_compressed") as AudioClip;
+			soundEffects[3] = Resources.Load("Sounds/PPG4_effect_4_compressed") as AudioClip;
+			soundEffects[4] = Resources.Load("Sounds/PPG4_effect_5_compressed") as AudioClip;
+			soundEffects[5] = Resources.Load("Sounds/PPG4_effect_6_compressed") as AudioClip;
+			soundEffects[6] = Resources.Load("Sounds/PPG4_effect_7_compressed") as AudioClip;
 		}
 		if(maxSpeedClip == null)
 		{
-			maxSpeedClip = Resources.Load("Sounds/Missile_Rip_By2_compressed") as AudioClip;;
+			maxSpeedClip = Resources.Load("Sounds/Missile_Rip_By2_compressed") as AudioClip;
 			chimeClip = Resources.Load("Sounds/chime up") as AudioClip;
 			if(GameController.IsDeviceAdvanced())
 			{
-				powerUpClip = Resources.Load("Sounds/energy_charge_gun_slow_compressed") as AudioClip;;
-				spaceAmbience = Resources.Load("Sounds/Space Ambience - short_compressed") as AudioClip;;
+				powerUpClip = Resources.Load("Sounds/energy_charge_gun_slow_compressed") as AudioClip;
+				spaceAmbience = Resources.Load("Sounds/Space Ambience - short_compressed") as AudioClip;
 			}
 		}
 		
 		if(flythroughController == null)
-			flythroughController = GameObject.Find("Flythrough Controller").gameObject;
+			flythroughController = GameObject.Find("Flythrough Controller");
 		(flythroughController.GetComponent(typeof(FlythroughController)) as FlythroughController).SecondsForFullLoop = 8;
 		Destroy(flythroughController.GetComponent(typeof(AutoDestruct)));
 		if(flythroughController.transform.parent)
@@ -1224,8 +1224,8 @@ public class TrackRacer : MonoBehaviour
 			for(int i = 0; i < pointcount; i++) 
 			{
 				pathPoint[i] = xform.MultiplyPoint3x4(vertices[i]);
-				TextMesh a = Instantiate(TextPrefab, pathPoint[i], Quaternion.identity) as TextMesh;
-				a.text = i.ToString();
+				TextMesh pointLabel = Instantiate(TextPrefab, pathPoint[i], Quaternion.identity) as TextMesh;
+				pointLabel.text = i.ToString();
 			}
 		}
 		else
@@ -1481,7 +1481,7 @@ public class TrackRacer : MonoBehaviour
 		// Setup billboards so none is initially active.
 		for(int i = 0; i < BillboardObjects.Length; i++)
 			BillboardObjects[i].active = false;
-		nextBillboardEventIndex = 0;
+		billboardIndex = 0;
 		billboardIsFading = false;
 		billboardIsSliding = false;
 
@@ -1698,9 +1698,8 @@ public class TrackRacer : MonoBehaviour
 						displayedFinishLine = true;
 					}
 				}
-				bool res = MidiReadNextGeometryEvent();
 				// When the list ends without a key 13 event, the finish line is placed anyway.
-				if (res == false && !displayedFinishLine) // emergency place track finish line if it wasn't put...
+				if (!MidiReadNextGeometryEvent() && !displayedFinishLine) // emergency place track finish line if it wasn't put...
 				{
 					SpawnFinishLine();
 					displayedFinishLine = true;
@@ -1741,39 +1740,39 @@ public class TrackRacer : MonoBehaviour
 
 	void UpdateBillboardStuff()
 	{
-		if(billboardIsFading == true)
+		if(billboardIsFading)
 		{
 			billboardFadeValue += billboardFadeIncrement;
-            Color guiTextureColor = BillboardObjects[nextBillboardEventIndex].guiTexture.color;
+            Color guiTextureColor = BillboardObjects[billboardIndex].guiTexture.color;
 			guiTextureColor.a = billboardFadeValue;
-			BillboardObjects[nextBillboardEventIndex].guiTexture.color = guiTextureColor;
+			BillboardObjects[billboardIndex].guiTexture.color = guiTextureColor;
 			// When the fade reaches either end it stops. A fade-out also deactivates the
 			// billboard.
 			if(billboardFadeValue >= 1 || billboardFadeValue <= 0)
 			{
 				if(billboardFadeIncrement < 0)
-					BillboardObjects[nextBillboardEventIndex].active = false;
+					BillboardObjects[billboardIndex].active = false;
 				billboardIsFading = false;
 			}
 		}
-		if(billboardIsSliding == true)
+		if(billboardIsSliding)
 		{
 			billboardSlideValue += billboardSlideIncrement;
-            Vector3 guiTexturePosition = BillboardObjects[nextBillboardEventIndex].transform.position;
+            Vector3 guiTexturePosition = BillboardObjects[billboardIndex].transform.position;
 			guiTexturePosition.x = billboardSlideValue;
-			BillboardObjects[nextBillboardEventIndex].transform.position = guiTexturePosition;
+			BillboardObjects[billboardIndex].transform.position = guiTexturePosition;
 			// The slide stops at its target. Targets past 0.9 or under 0.1 are off-screen
 			// positions, so the billboard is deactivated there.
 			if(billboardSlideIncrement > 0 && billboardSlideValue >= billboardSlideTargetValue)
 			{
 				if(billboardSlideTargetValue > 0.9f)
-					BillboardObjects[nextBillboardEventIndex].active = false;
+					BillboardObjects[billboardIndex].active = false;
 				billboardIsSliding = false;
 			}
 			else if(billboardSlideIncrement < 0 && billboardSlideValue <= billboardSlideTargetValue)
 			{
 				if(billboardSlideTargetValue < 0.1f)
-					BillboardObjects[nextBillboardEventIndex].active = false;
+					BillboardObjects[billboardIndex].active = false;
 				billboardIsSliding = false;
 			}
 		}
@@ -1785,34 +1784,34 @@ public class TrackRacer : MonoBehaviour
 				// Select next event type.
 				if(nextBillboardEvent.EventKey >= billboardEventsStartKey && nextBillboardEvent.EventKey <= billboardEventsStopKey)
 				{
-					nextBillboardEventIndex = nextBillboardEvent.EventKey - billboardEventsStartKey;
-					if(BillboardObjects.Length > nextBillboardEventIndex)
-						BillboardObjects[nextBillboardEventIndex].active = false;
+					billboardIndex = nextBillboardEvent.EventKey - billboardEventsStartKey;
+					if(BillboardObjects.Length > billboardIndex)
+						BillboardObjects[billboardIndex].active = false;
 				}
 				
 				// Process current event.
-				if(BillboardObjects.Length > nextBillboardEventIndex)
+				if(BillboardObjects.Length > billboardIndex)
 				{
 					// Instant on/off
 					if(nextBillboardEvent.EventKey == billboardOnKey)
-						BillboardObjects[nextBillboardEventIndex].active = true;
+						BillboardObjects[billboardIndex].active = true;
 					if(nextBillboardEvent.EventKey == billboardOffKey)
-						BillboardObjects[nextBillboardEventIndex].active = false;
+						BillboardObjects[billboardIndex].active = false;
 					
 					// Fade on/off
 					if(nextBillboardEvent.EventKey == billboardFadeOnKey)
 					{
-						BillboardObjects[nextBillboardEventIndex].active = true;
-                        Color guiTextureColor = BillboardObjects[nextBillboardEventIndex].guiTexture.color;
+						BillboardObjects[billboardIndex].active = true;
+                        Color guiTextureColor = BillboardObjects[billboardIndex].guiTexture.color;
 						guiTextureColor.a = 0;
-						BillboardObjects[nextBillboardEventIndex].guiTexture.color = guiTextureColor;
+						BillboardObjects[billboardIndex].guiTexture.color = guiTextureColor;
 						billboardFadeValue = 0;
 						billboardFadeIncrement = 0.01f;
 						billboardIsFading = true;
 					}
 					if(nextBillboardEvent.EventKey == billboardFadeOffKey)
 					{
-						BillboardObjects[nextBillboardEventIndex].active = true;
+						BillboardObjects[billboardIndex].active = true;
 						billboardFadeValue = 1;
 						billboardFadeIncrement = -0.01f;
 						billboardIsFading = true;
@@ -1821,10 +1820,10 @@ public class TrackRacer : MonoBehaviour
 					// Slide in.
 					if(nextBillboardEvent.EventKey == billboardSlideLeftOnKey)
 					{
-						BillboardObjects[nextBillboardEventIndex].active = true;
-                        Color guiTextureColor = BillboardObjects[nextBillboardEventIndex].guiTexture.color;
+						BillboardObjects[billboardIndex].active = true;
+                        Color guiTextureColor = BillboardObjects[billboardIndex].guiTexture.color;
 						guiTextureColor.a = 1;
-						BillboardObjects[nextBillboardEventIndex].guiTexture.color = guiTextureColor;
+						BillboardObjects[billboardIndex].guiTexture.color = guiTextureColor;
 						billboardSlideValue = 0;
 						billboardSlideTargetValue = 0.5f;
 						billboardSlideIncrement = billboardSlideSpeed;
@@ -1833,10 +1832,10 @@ public class TrackRacer : MonoBehaviour
 					// Slide out.
 					if(nextBillboardEvent.EventKey == billboardSlideLeftOffKey)
 					{
-						BillboardObjects[nextBillboardEventIndex].active = true;
-                        Color guiTextureColor = BillboardObjects[nextBillboardEventIndex].guiTexture.color;
+						BillboardObjects[billboardIndex].active = true;
+                        Color guiTextureColor = BillboardObjects[billboardIndex].guiTexture.color;
 						guiTextureColor.a = 1;
-						BillboardObjects[nextBillboardEventIndex].guiTexture.color = guiTextureColor;
+						BillboardObjects[billboardIndex].guiTexture.color = guiTextureColor;
 						billboardSlideValue = 0.5f;
 						billboardSlideTargetValue = 0;
 						billboardSlideIncrement = -billboardSlideSpeed;
@@ -1846,10 +1845,10 @@ public class TrackRacer : MonoBehaviour
 					// Slide in from right side.
 					if(nextBillboardEvent.EventKey == billboardSlideRightOnKey)
 					{
-						BillboardObjects[nextBillboardEventIndex].active = true;
-                        Color guiTextureColor = BillboardObjects[nextBillboardEventIndex].guiTexture.color;
+						BillboardObjects[billboardIndex].active = true;
+                        Color guiTextureColor = BillboardObjects[billboardIndex].guiTexture.color;
 						guiTextureColor.a = 1;
-						BillboardObjects[nextBillboardEventIndex].guiTexture.color = guiTextureColor;
+						BillboardObjects[billboardIndex].guiTexture.color = guiTextureColor;
 						billboardSlideValue = 1;
 						billboardSlideTargetValue = 0.5f;
 						billboardSlideIncrement = -billboardSlideSpeed;
@@ -1858,10 +1857,10 @@ public class TrackRacer : MonoBehaviour
 					// Slide out.
 					if(nextBillboardEvent.EventKey == billboardSlideRightOffKey)
 					{
-						BillboardObjects[nextBillboardEventIndex].active = true;
-                        Color guiTextureColor = BillboardObjects[nextBillboardEventIndex].guiTexture.color;
+						BillboardObjects[billboardIndex].active = true;
+                        Color guiTextureColor = BillboardObjects[billboardIndex].guiTexture.color;
 						guiTextureColor.a = 1;
-						BillboardObjects[nextBillboardEventIndex].guiTexture.color = guiTextureColor;
+						BillboardObjects[billboardIndex].guiTexture.color = guiTextureColor;
 						billboardSlideValue = 0.5f;
 						billboardSlideTargetValue = 1;
 						billboardSlideIncrement = billboardSlideSpeed;
@@ -2106,9 +2105,9 @@ public class TrackRacer : MonoBehaviour
 	
 	void ProcessInputEditor(float sensitivity)
 	{
-		float t = (Input.mousePosition.x - Screen.width / 2) / ((float)Screen.width);
-		t = Mathf.Clamp(t, -1, 1);
-		float newTilt = t * sensitivity;
+		float mouseX = (Input.mousePosition.x - Screen.width / 2) / Screen.width;
+		mouseX = Mathf.Clamp(mouseX, -1, 1);
+		float newTilt = mouseX * sensitivity;
 		// Editor tilt follows the mouse. It can change by at most 8 per frame and is capped at
 		// ±20.
 		tilt += Mathf.Clamp(newTilt - tilt, -8, 8);
@@ -2145,18 +2144,17 @@ public class TrackRacer : MonoBehaviour
 		}
 		// The tilt is the mean of twice the eased value, the minimum and the maximum of the last
 		// four samples. This damps single spikes.
-		float t = (lerpTiltY+lerpTiltY + tempMinY + tempMaxY) * 0.25f;
-		deviceTiltY = t;
+		deviceTiltY = (lerpTiltY+lerpTiltY + tempMinY + tempMaxY) * 0.25f;
 		// The sign flips in LandscapeRight so tilting the same way steers the same way in either
 		// orientation.
 		if(Screen.orientation == ScreenOrientation.LandscapeRight)
 			deviceTiltY = -deviceTiltY;
-		deviceTiltCos = deviceTiltY;
+		tiltInput = deviceTiltY;
 		// The shaping curve is (3x ± x²)/4 with the sign following x. It stays odd and grows
 		// faster at large tilts, so x = 0.2 gives 0.16 and x = -0.2 gives -0.16.
-		float a = deviceTiltCos > 0?(deviceTiltCos + deviceTiltCos + deviceTiltCos + deviceTiltCos * deviceTiltCos) * 0.25f
-									:(deviceTiltCos + deviceTiltCos + deviceTiltCos - deviceTiltCos * deviceTiltCos) * 0.25f;
-		float newTilt = a * 1.25f * sensitivity;
+		float shapedTilt = tiltInput > 0?(tiltInput + tiltInput + tiltInput + tiltInput * tiltInput) * 0.25f
+									:(tiltInput + tiltInput + tiltInput - tiltInput * tiltInput) * 0.25f;
+		float newTilt = shapedTilt * 1.25f * sensitivity;
 		// This adds to tilt, which ProcessInput reset to 0 or set from touch this frame.
 		tilt += newTilt;
 		tiltVisual = Mathf.Lerp(tiltVisual, tilt, 0.5f);
@@ -2423,7 +2421,7 @@ public class TrackRacer : MonoBehaviour
 		// Start the level.
 		if(!countdown[4])
 		{
-			if((bool)midiData)
+			if(midiData != null)
 			{
 				musicTracks[0].Play();
 				musicTracks[0].volume = 1 * GameController.musicVolume;
@@ -2642,13 +2640,13 @@ public class TrackRacer : MonoBehaviour
 		Vector3 diff = pos - lastPosition;
 		Debug.DrawRay(lastPosition, diff);
 
-		int maxHits=0;
+		int hitCount=0;
 		// The move since the last step is swept with a ray. The first two hits are handled and the
 		// third ends the loop.
 		while(Physics.Raycast(lastPosition, diff, out ray, diff.magnitude))
 		{
 			// Limit the number of hits handled per frame.
-			if (++maxHits>2)
+			if (++hitCount>2)
 				break;
 
 			if(ray.collider.gameObject.tag == "Jump")
@@ -2747,9 +2745,9 @@ public class TrackRacer : MonoBehaviour
 					if(HUDScreenController.Streak % 20 == 0)
 					{
 						if(HUDScreenController.Streak < 50)
-							InitStartText(cheers01[(int)Random.Range(0, cheers01.Length)], Color.white, 0.75f, 1, 0.7f, 1.01f);
+							InitStartText(cheers01[Random.Range(0, cheers01.Length)], Color.white, 0.75f, 1, 0.7f, 1.01f);
 						else
-							InitStartText(cheers02[(int)Random.Range(0, cheers02.Length)], Color.white, 0.75f, 1, 0.7f, 1.01f);
+							InitStartText(cheers02[Random.Range(0, cheers02.Length)], Color.white, 0.75f, 1, 0.7f, 1.01f);
 					}
 				}
 				
@@ -2848,8 +2846,8 @@ public class TrackRacer : MonoBehaviour
 				HUDScreenController.Score += 1000 * streakMultiple;
 				
 				Camera.main.audio.PlayOneShot(chimeClip, 0.8f * GameController.sfxVolume);
-				GameObject jumpTrigger = Instantiate(JumpRingParticles, pos, rot) as GameObject;
-				jumpTrigger.transform.parent = this.transform;
+				GameObject ringParticles = Instantiate(JumpRingParticles, pos, rot) as GameObject;
+				ringParticles.transform.parent = this.transform;
 			}
 			// Jump misses.
 			else if(ray.collider.gameObject.tag == "Jump Miss")
@@ -2895,24 +2893,24 @@ public class TrackRacer : MonoBehaviour
 	{
 		Quaternion rotation;
 		// Height and pull-back both depend on the camera setting. Distance grows with its cube.
-		float title=cameraHeight*GameController.cameraValue*2.0f;
-		float screen=title-cameraDistance*GameController.cameraValue*GameController.cameraValue*GameController.cameraValue*5.0f;
+		float camHeight=cameraHeight*GameController.cameraValue*2.0f;
+		float camDistance=camHeight-cameraDistance*GameController.cameraValue*GameController.cameraValue*GameController.cameraValue*5.0f;
 		if(cameraFollow == CAMERA_FOLLOW.TRACK)
 		{
 			Vector3 v = GetBezierPoint(shipBez.point, t);
 			Vector3 v2 = GetBezierPoint(shipBez.forward, t);
 			Vector3 nextCamPos = v2-v;
-			rotation = Quaternion.LookRotation(nextCamPos + shipBezierNormal * title*0.5f*GameController.cameraValue, shipBezierNormal);
+			rotation = Quaternion.LookRotation(nextCamPos + shipBezierNormal * camHeight*0.5f*GameController.cameraValue, shipBezierNormal);
 			destCameraRotation = Quaternion.Slerp(destCameraRotation, rotation, Time.deltaTime * cameraRotationDamping);
-			Vector3 cp = v + shipBezierNormal * title * 1.5f - nextCamPos;
+			Vector3 cp = v + shipBezierNormal * camHeight * 1.5f - nextCamPos;
 			// The extra (1 - cameraValue)² term speeds up following at low settings.
 			destCameraPosition = Vector3.Lerp(destCameraPosition, cp, Time.deltaTime * cameraPositionDamping+(1-GameController.cameraValue)*(1-GameController.cameraValue));
 		}
 		else
 		{
-			rotation = Quaternion.LookRotation(myTransform.position + shipBezierNormal * title*GameController.cameraValue - destCameraPosition, shipBezierNormal);
+			rotation = Quaternion.LookRotation(myTransform.position + shipBezierNormal * camHeight*GameController.cameraValue - destCameraPosition, shipBezierNormal);
 			destCameraRotation = Quaternion.Slerp(destCameraRotation, rotation, Time.deltaTime * cameraRotationDamping);
-			Vector3 cp = myTransform.TransformPoint(0, title, -screen);
+			Vector3 cp = myTransform.TransformPoint(0, camHeight, -camDistance);
 			destCameraPosition = Vector3.Lerp(destCameraPosition, cp, Time.deltaTime * cameraPositionDamping+(1-GameController.cameraValue)*(1-GameController.cameraValue));
 		}
 		// Update camera parameters if final level.
@@ -2986,17 +2984,17 @@ public class TrackRacer : MonoBehaviour
 	/// </summary>
 	void ComputePoints()
 	{
-		int tempA1 = (count + dir + pointcount) % pointcount;
-		int tempA2 = (count + dir * 2 + pointcount) % pointcount;
+		int nextIndex = (count + dir + pointcount) % pointcount;
+		int afterNextIndex = (count + dir * 2 + pointcount) % pointcount;
 		shipBez.point.p1 = pathBezierPoint[count];
-		shipBez.point.p2 = pathPoint[tempA1];
-		shipBez.point.p3 = pathBezierPoint[tempA1];
-		shipBez.forward.p1 = pathBezierPoint[tempA1];
-		shipBez.forward.p2 = pathPoint[tempA2];
-		shipBez.forward.p3 = pathBezierPoint[tempA2];
+		shipBez.point.p2 = pathPoint[nextIndex];
+		shipBez.point.p3 = pathBezierPoint[nextIndex];
+		shipBez.forward.p1 = pathBezierPoint[nextIndex];
+		shipBez.forward.p2 = pathPoint[afterNextIndex];
+		shipBez.forward.p3 = pathBezierPoint[afterNextIndex];
 		shipBez.normal.p1 = pathBezierNormal[count];
-		shipBez.normal.p2 = pathNormal[tempA1];
-		shipBez.normal.p3 = pathBezierNormal[tempA1];
+		shipBez.normal.p2 = pathNormal[nextIndex];
+		shipBez.normal.p3 = pathBezierNormal[nextIndex];
 	}
 	
 	void GetNextPointEx()
@@ -3012,30 +3010,30 @@ public class TrackRacer : MonoBehaviour
 	/// </summary>
 	void ComputePointsEx()
 	{
-		int a = (count + dir + pointcount) % pointcount;
-		int a2 = (count + dir * 2 + pointcount) % pointcount;
+		int nextIndex = (count + dir + pointcount) % pointcount;
+		int afterNextIndex = (count + dir * 2 + pointcount) % pointcount;
 		shipBez.point.p1 = pathPoint[count];
 		shipBez.point.p2 = pathBezierPoint[count];
-		shipBez.point.p3 = pathPoint[a];
-		shipBez.forward.p1 = pathPoint[a];
-		shipBez.forward.p2 = pathBezierPoint[a];
-		shipBez.forward.p3 = pathPoint[a2];
+		shipBez.point.p3 = pathPoint[nextIndex];
+		shipBez.forward.p1 = pathPoint[nextIndex];
+		shipBez.forward.p2 = pathBezierPoint[nextIndex];
+		shipBez.forward.p3 = pathPoint[afterNextIndex];
 		shipBez.normal.p1 = pathNormal[count];
 		shipBez.normal.p2 = pathBezierNormal[count];
-		shipBez.normal.p3 = pathNormal[a];
+		shipBez.normal.p3 = pathNormal[nextIndex];
 	}
 	
 	void ComputeCustomPoint(int bezier_offset)
 	{
 		int prevIndex = (count + bezier_offset + pointcount) % pointcount;
 		int nextIndex = (count + dir + bezier_offset + pointcount) % pointcount;
-		int oppositeIndex = (count + dir * 2 + bezier_offset + pointcount) % pointcount;
+		int afterNextIndex = (count + dir * 2 + bezier_offset + pointcount) % pointcount;
 		customBez.point.p1 = pathBezierPoint[prevIndex];
 		customBez.point.p2 = pathPoint[nextIndex];
 		customBez.point.p3 = pathBezierPoint[nextIndex];
 		customBez.forward.p1 = pathBezierPoint[nextIndex];
-		customBez.forward.p2 = pathPoint[oppositeIndex];
-		customBez.forward.p3 = pathBezierPoint[oppositeIndex];
+		customBez.forward.p2 = pathPoint[afterNextIndex];
+		customBez.forward.p3 = pathBezierPoint[afterNextIndex];
 		customBez.normal.p1 = pathBezierNormal[prevIndex];
 		customBez.normal.p2 = pathNormal[nextIndex];
 		customBez.normal.p3 = pathBezierNormal[nextIndex];
@@ -3059,13 +3057,13 @@ public class TrackRacer : MonoBehaviour
 		}
 		int prevIndex = (count + bezier_offset + pointcount) % pointcount;
 		int nextIndex = (count + dir + bezier_offset + pointcount) % pointcount;
-		int oppositeIndex = (count + dir * 2 + bezier_offset + pointcount) % pointcount;
+		int afterNextIndex = (count + dir * 2 + bezier_offset + pointcount) % pointcount;
 		customBez.point.p1 = pathBezierPoint[prevIndex];
 		customBez.point.p2 = pathPoint[nextIndex];
 		customBez.point.p3 = pathBezierPoint[nextIndex];
 		customBez.forward.p1 = pathBezierPoint[nextIndex];
-		customBez.forward.p2 = pathPoint[oppositeIndex];
-		customBez.forward.p3 = pathBezierPoint[oppositeIndex];
+		customBez.forward.p2 = pathPoint[afterNextIndex];
+		customBez.forward.p3 = pathBezierPoint[afterNextIndex];
 		customBez.normal.p1 = pathBezierNormal[prevIndex];
 		customBez.normal.p2 = pathNormal[nextIndex];
 		customBez.normal.p3 = pathBezierNormal[nextIndex];
@@ -3077,29 +3075,29 @@ public class TrackRacer : MonoBehaviour
 		{
 			StringReader reader = new StringReader(trackColorFile.text);
 			string line;
-			float[] v;
-			Regex r = new Regex(@"\s+"); // For removing extra whitespaces in current line.
+			float[] rgb;
+			Regex whitespace = new Regex(@"\s+"); // For removing extra whitespaces in current line.
 			while((line = reader.ReadLine()) != null)
 			{
 				// Remove extra whitespaces.
-				string _TrimmedLine1 = r.Replace(line, " ");
+				string trimmedLine = whitespace.Replace(line, " ");
 				// Setup string arrays and attempt to grab all floats.
-				string[] _Temp = _TrimmedLine1.Split(new char[0]);
-				if(string.Compare(_Temp[0], "RGB", true) != 0)
+				string[] fields = trimmedLine.Split(new char[0]);
+				if(string.Compare(fields[0], "RGB", true) != 0)
 					continue;
-				if(_Temp.Length < 4)
+				if(fields.Length < 4)
 					continue;
-				v = new float[_Temp.Length];
-				float.TryParse(_Temp[1], out v[0]);
-				float.TryParse(_Temp[2], out v[1]);
-				float.TryParse(_Temp[3], out v[2]);
-				if(v.Length >= 3)
+				rgb = new float[fields.Length];
+				float.TryParse(fields[1], out rgb[0]);
+				float.TryParse(fields[2], out rgb[1]);
+				float.TryParse(fields[3], out rgb[2]);
+				if(rgb.Length >= 3)
 				{
 					const float mul = 1.0f / 255;
-					float r2 = v[0] * mul;
-					float g = v[1] * mul;
-					float b = v[2] * mul;
-					trackColors.Add(new Color(r2, g, b));
+					float r = rgb[0] * mul;
+					float g = rgb[1] * mul;
+					float b = rgb[2] * mul;
+					trackColors.Add(new Color(r, g, b));
 				}
 			}
 		}
