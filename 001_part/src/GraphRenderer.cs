@@ -52,10 +52,9 @@ public class GraphRenderer : MonoBehaviour
 		scaleY = Mathf.Tan(angle*3.141590f/360);
 		scaleX = scaleY * Camera.main.aspect;
 
-		// The factor 20 is 2 * CAMERA_DISTANCE, so the full pixel width maps onto the full view
-		// width at that depth.
-		screenScaleX = scaleX * 20.0f / (float)Screen.width;
-		screenScaleY = scaleY * 20.0f / (float)Screen.height;
+		// The full pixel width maps onto the full view width at CAMERA_DISTANCE.
+		screenScaleX = scaleX * 2 * CAMERA_DISTANCE / Screen.width;
+		screenScaleY = scaleY * 2 * CAMERA_DISTANCE / Screen.height;
 
 		vertices1 = new List<Vector3>();
 		vertices2 = new List<Vector3>();
@@ -190,23 +189,23 @@ public class GraphRenderer : MonoBehaviour
 			mesh.subMeshCount = 3;
 			mesh.SetTriangles(indices1.ToArray(), 0);
 			
-			List<int> shitindicies;
+			List<int> shiftedIndices;
 			
 			// Vertices are concatenated in batch order, so later submesh indices shift by the
 			// earlier counts. With 8 vertices in batch 0, index 0 of batch 1 becomes 8.
 			int combinedCount = vertices1.Count;
-			shitindicies = new List<int>(indices2);
+			shiftedIndices = new List<int>(indices2);
 			for(int i = 0; i < indices2.Count; i ++) {
-				shitindicies[i] += combinedCount;
+				shiftedIndices[i] += combinedCount;
 			}
-			mesh.SetTriangles(shitindicies.ToArray(), 1);
+			mesh.SetTriangles(shiftedIndices.ToArray(), 1);
 			
 			combinedCount += vertices2.Count;
-			shitindicies = new List<int>(indices3);
+			shiftedIndices = new List<int>(indices3);
 			for(int i = 0; i < indices3.Count; i ++) {
-				shitindicies[i] += combinedCount;
+				shiftedIndices[i] += combinedCount;
 			}
-			mesh.SetTriangles(shitindicies.ToArray(), 2);
+			mesh.SetTriangles(shiftedIndices.ToArray(), 2);
 		}
 		else {	
 			if(vertsChanged)
@@ -272,14 +271,14 @@ public class GraphRenderer : MonoBehaviour
 			for(int i = start; i < count; i ++) {
 				fps = graphFps[i];
 				fps = Mathf.Clamp(fps, 0, fpsMax);
-				Vector2 p1 = new Vector2(rect.xMin + (float)(i + 1 - start) * step, rect.yMin + (fps - fpsMin) / fpsMax * rect.height);
+				Vector2 p1 = new Vector2(rect.xMin + (i + 1 - start) * step, rect.yMin + (fps - fpsMin) / fpsMax * rect.height);
 				AddLine(1, p100, p1, 2);
 				p100 = p1;
 				
 				// Ticks follow the array index, not the position in the window.
 				if(i%5 == 0) {
-					Vector2 b0 = new Vector2(rect.xMin + (float)(i + 1 - start) * step, rect.yMin);
-					Vector2 b1 = new Vector2(rect.xMin + (float)(i + 1 - start) * step, rect.yMax);
+					Vector2 b0 = new Vector2(rect.xMin + (i + 1 - start) * step, rect.yMin);
+					Vector2 b1 = new Vector2(rect.xMin + (i + 1 - start) * step, rect.yMax);
 					
 					AddLine(0, b0, b1, 1);
 				}
@@ -294,11 +293,11 @@ public class GraphRenderer : MonoBehaviour
 			}
 			float step = rect.width / 40.0f;
 			
-			Vector2 p100 = new Vector2(rect.xMin, rect.yMin + (graphMem[start] - memMin) / (memMax) * rect.height);;
+			Vector2 p100 = new Vector2(rect.xMin, rect.yMin + (graphMem[start] - memMin) / (memMax) * rect.height);
 			for(int i = start; i < count; i ++) {
 				float mem = graphMem[i];
 				mem = Mathf.Clamp(mem, 0, memMax);
-				Vector2 p1 = new Vector2(rect.xMin + (float)(i - start) * step, rect.yMin + (mem - memMin) / memMax * rect.height);
+				Vector2 p1 = new Vector2(rect.xMin + (i - start) * step, rect.yMin + (mem - memMin) / memMax * rect.height);
 				AddLine(2, p100, p1, 2);
 				p100 = p1;
 			}

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class HUDScreenController : ALViewController
 {
-	protected ALLabelView timeValueView;
+	protected ALLabelView scoreValueView;
 	protected ALLabelView multiplierView;
 	protected ALImageView accelerometerFillView;
 	protected ALImageView powerFillView;
@@ -99,10 +99,10 @@ public class HUDScreenController : ALViewController
 		topBorderImageView = new ALImageView("Top Border Image","_GUI/"+deviceFolder+"/HUD",new Rect(6f,271f,148f,44f));
 		_view.AddSubview(topBorderImageView);
 		
-		timeValueView = new ALLabelView("Score","0",new Rect(24f,280f,85f,27f));
-		timeValueView.alignment = TextAlignment.Left;
-		timeValueView.color = Color.white;
-		_view.AddSubview(timeValueView);
+		scoreValueView = new ALLabelView("Score","0",new Rect(24f,280f,85f,27f));
+		scoreValueView.alignment = TextAlignment.Left;
+		scoreValueView.color = Color.white;
+		_view.AddSubview(scoreValueView);
 		
 		Rect rect=new Rect(70f,280f,116f,27f);
 		multiplierView = new ALLabelView("Time Value","1X",rect);
@@ -148,8 +148,8 @@ public class HUDScreenController : ALViewController
 		topBorderImageView = null;
 		
 		
-		timeValueView.Release();
-		timeValueView = null;
+		scoreValueView.Release();
+		scoreValueView = null;
 		multiplierView.Release();
 		multiplierView = null;
 		
@@ -245,7 +245,7 @@ public class HUDScreenController : ALViewController
 			// 101 lets the value pass 100. It is then held at Score, where the update stops.
 			ScoreLerp = Mathf.Min(Mathf.Lerp(ScoreLerp,Score+1,lt),Score);
 			int intScore = (int)ScoreLerp;
-			timeValueView.text = intScore.ToString("N0");
+			scoreValueView.text = intScore.ToString("N0");
 		}
 		
 		// Check for game over
@@ -294,7 +294,7 @@ public class HUDScreenController : ALViewController
 		}
 		
 		// Update multiplier
-		_accelerometerLevel = (float)(Streak%TrackRacer.powerupNumPerMultiplier)/(float)(TrackRacer.powerupNumPerMultiplier);
+		_accelerometerLevel = (float)(Streak%TrackRacer.powerupNumPerMultiplier)/TrackRacer.powerupNumPerMultiplier;
 		
 		// Integer division gives the multiplier, so a streak of 23 with 10 per multiplier gives
 		// x3. A powerupNumPerMultiplier of zero would throw here.

@@ -327,7 +327,7 @@ public class LoadAsset : MonoBehaviour
 	{
 		Debug.Log ("START THE GAME");
 		// Resets the bar to zero before the stages count it up.
-		GameController.loadingPercentage = 000.0f;	//initialize the loading level
+		GameController.loadingPercentage = 0f;	//initialize the loading level
 		StartCoroutine(LoadAssetLevel());
 	}
 }

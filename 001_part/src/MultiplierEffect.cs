@@ -19,10 +19,10 @@ public class MultiplierEffect : MonoBehaviour
 	public GameObject FanfareParticles;
 
 	List<FxEvent> FireworksList = new List<FxEvent>();	// build an event list
-	int chevronList;
+	int chevronsToSpawn;
 	float chevronTimer;
 	float bpmCurrent;
-	int iNum;
+	int fireworksPerBatch;
 	bool isAdvancedDevice;
 
 	// Use this for initialization
@@ -46,11 +46,11 @@ public class MultiplierEffect : MonoBehaviour
 	// set to custom value
 	public void FxSetMultiplier(int multiplier, float bpm, bool advanceddevice)
 	{
-		// Zero stops new fireworks batches but returns before touching chevronList, so chevrons
-		// still queued keep playing.
+		// Zero stops new fireworks batches but returns before touching chevronsToSpawn, so
+		// chevrons still queued keep playing.
 		if (multiplier == 0)
 		{
-			iNum = 0;
+			fireworksPerBatch = 0;
 			return;
 		}
 		
@@ -58,23 +58,23 @@ public class MultiplierEffect : MonoBehaviour
 		{
 			isAdvancedDevice = advanceddevice;
 			// Once set true, isAdvancedDevice is never reset by a later non-advanced call.
-			// Multiplier 3 gives iNum 4: four fireworks per batch and four chevrons, with chevrons
-			// capped at 5.
-			iNum = 1 + multiplier;
+			// Multiplier 3 gives fireworksPerBatch 4: four fireworks per batch and four chevrons,
+			// with chevrons capped at 5.
+			fireworksPerBatch = 1 + multiplier;
 		}
 		else
 		{
-			iNum = 1;
+			fireworksPerBatch = 1;
 		}
 		
-		chevronList = Mathf.Clamp(iNum, 0, 5);
+		chevronsToSpawn = Mathf.Clamp(fireworksPerBatch, 0, 5);
 		chevronTimer = 0;
 	}
 
 	// Update is called once per frame
 	void Update()
 	{
-		if (chevronList > 0)
+		if (chevronsToSpawn > 0)
 		{
 			// Counts per frame, not per second. With a reset value of 0.25, one chevron spawns
 			// every five frames. The first spawns on the next frame because FxSetMultiplier zeroes
@@ -82,7 +82,7 @@ public class MultiplierEffect : MonoBehaviour
 			chevronTimer-= 0.05f;
 			if (chevronTimer <= 0)
 			{
-				chevronList--;
+				chevronsToSpawn--;
 
 				GameObject o = Instantiate( FanfareChevron , Camera.main.transform.position, Camera.main.transform.rotation) as GameObject;
 				o.transform.parent = Camera.main.transform;
@@ -103,14 +103,14 @@ public class MultiplierEffect : MonoBehaviour
 		// no list, start it up!
 		if (FireworksList.Count == 0)
 		{
-			// The batch refills whenever it empties, so fireworks loop while iNum is above zero.
-			// With MaxDelay 1 and iNum 4, each delay is 0 to 0.25 s, and the delays add up in
-			// turn.
-			for (int i = 0; i < iNum; i++)
+			// The batch refills whenever it empties, so fireworks loop while fireworksPerBatch is
+			// above zero. With MaxDelay 1 and fireworksPerBatch 4, each delay is 0 to 0.25 s, and
+			// the delays add up in turn.
+			for (int i = 0; i < fireworksPerBatch; i++)
 			{
 				FxEvent fx = new FxEvent();
-				fx.timer = Random.Range (0f, MaxDelayBetweenFireworks / iNum);
-				fx.powerupLevel = iNum;
+				fx.timer = Random.Range (0f, MaxDelayBetweenFireworks / fireworksPerBatch);
+				fx.powerupLevel = fireworksPerBatch;
 				FireworksList.Add( fx );
 			}
 		}
@@ -124,12 +124,12 @@ public class MultiplierEffect : MonoBehaviour
 				return;
 			}
 			
-			int num = 1;
+			int fireworksPerLaunch = 1;
 			
 			FireworksList.RemoveAt(0);
 			
 			// launch it!
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < fireworksPerLaunch; i++)
 			{
 				// The int overload excludes the upper bound, so every index is valid.
 				int randomParticle = Random.Range(0, fireworksParticles.Length);

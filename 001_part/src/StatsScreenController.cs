@@ -227,14 +227,14 @@ public class StatsScreenController : ALViewController
 		// and the label keeps showing "0%".
 		if(HUDScreenController.TotalNumBalls!=0)
 		{
-			int numBallsCollected = (int)(((float)HUDScreenController.ScoredNumBalls/(float)HUDScreenController.TotalNumBalls)*100f*lt);
-			ballsView.text = numBallsCollected.ToString()+"%";
+			int ballsPercent = (int)(((float)HUDScreenController.ScoredNumBalls/HUDScreenController.TotalNumBalls)*100f*lt);
+			ballsView.text = ballsPercent.ToString()+"%";
 		}
 		
 		if(HUDScreenController.TotalNumRings!=0)
 		{
-			int numRingsCollected = (int)(((float)HUDScreenController.ScoredNumRings/(float)HUDScreenController.TotalNumRings)*100f*lt);
-			ringsView.text = numRingsCollected.ToString()+"%";
+			int ringsPercent = (int)(((float)HUDScreenController.ScoredNumRings/HUDScreenController.TotalNumRings)*100f*lt);
+			ringsView.text = ringsPercent.ToString()+"%";
 		}
 		
 		int newMultiplier = (int)((HUDScreenController.HighestMultiplier)*lt);

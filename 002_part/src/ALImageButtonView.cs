@@ -15,7 +15,7 @@ public class ALImageButtonView : ALView
 	public ALImageButtonView(string name, string path, Rect bounds) : base(name)
 	{
 		//Do some crude adjusting for iPhone retina (480x320) and others (960x640, iPad 2048x1536)
-		Vector2 factor = new Vector2(((float)Screen.width)/480.0f, ((float)Screen.height)/320.0f);
+		Vector2 factor = new Vector2(Screen.width/480.0f, Screen.height/320.0f);
 		Rect scaledBounds = new Rect(bounds.x * factor.x, bounds.y * factor.y, bounds.width * factor.x, bounds.height * factor.y);
 		_hitArea = scaledBounds;
 		
