@@ -1,4 +1,4 @@
-// Tests of the "call" jobs J18 (stats graph), J21 (AL toolkit) and J22 (CSV line split), through the game's own classes.
+// Tests of the jobs started by a call: the stats graph, the AL toolkit and the CSV line split, through the game's own classes.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -7,7 +7,7 @@ using Xunit;
 public class CallJobTests
 {
 	[Fact]
-	public void J18_SetGraphData_builds_frame_ticks_fps_and_memory_submeshes_in_front_of_the_camera()
+	public void SetGraphData_builds_frame_ticks_fps_and_memory_submeshes_in_front_of_the_camera()
 	{
 		Engine.Fresh();
 		var cam = new GameObject("Main Camera");
@@ -61,7 +61,7 @@ public class CallJobTests
 	}
 
 	[Fact]
-	public void J21_button_on_a_pushed_view_controller_is_clicked_and_the_controller_popped()
+	public void button_on_a_pushed_view_controller_is_clicked_and_the_controller_popped()
 	{
 		Engine.Fresh();
 		var root = new ButtonScreen();
@@ -97,7 +97,7 @@ public class CallJobTests
 	}
 
 	[Fact]
-	public void J22_LineToArray_splits_at_commas_outside_quotes()
+	public void LineToArray_splits_at_commas_outside_quotes()
 	{
 		Assert.Equal(new[] { "12", "\"Artist, The\"", "Song" }, CSV.LineToArray("12,\"Artist, The\",Song"));
 	}

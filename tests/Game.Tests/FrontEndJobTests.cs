@@ -1,4 +1,4 @@
-// Front-end job tests (J1-J8, J19, J20) and the news reply rules, run through the example's scenes and Host
+// Front-end job tests (menus, news, ads, the plug-in test screens) and the news reply rules, run through the example's scenes and Host
 // the way a user does: typed command lines, clicks on the buttons the screen shows, a news server stand-in.
 using System;
 using System.Collections.Generic;
@@ -115,7 +115,7 @@ sealed class FrontEnd : IDisposable
 public class FrontEndJobTests
 {
 	[Fact]
-	public void J1_launch_posts_download_then_launch_counts_launches_seeds_levels_and_shows_the_main_menu()
+	public void launch_posts_download_then_launch_counts_launches_seeds_levels_and_shows_the_main_menu()
 	{
 		using (var fe = new FrontEnd())
 		{
@@ -141,7 +141,7 @@ public class FrontEndJobTests
 	}
 
 	[Fact]
-	public void J2_locked_track_high_score_choices_saved_play_impression_and_additive_track_load()
+	public void locked_track_high_score_choices_saved_play_impression_and_additive_track_load()
 	{
 		using (var fe = new FrontEnd())
 		{
@@ -172,7 +172,7 @@ public class FrontEndJobTests
 	}
 
 	[Fact]
-	public void J2_J8_with_additive_loading_off_play_hands_off_through_Blank_to_the_track()
+	public void with_additive_loading_off_play_hands_off_through_Blank_to_the_track()
 	{
 		using (var fe = new FrontEnd())
 		{
@@ -188,7 +188,7 @@ public class FrontEndJobTests
 	}
 
 	[Fact]
-	public void J3_settings_sliders_are_saved_on_leaving_and_reinitialise_music_and_ui_sound()
+	public void settings_sliders_are_saved_on_leaving_and_reinitialise_music_and_ui_sound()
 	{
 		using (var fe = new FrontEnd())
 		{
@@ -207,7 +207,7 @@ public class FrontEndJobTests
 	}
 
 	[Fact]
-	public void J2_on_android_the_pickers_read_the_streaming_assets_and_play_hides_the_banner()
+	public void on_android_the_pickers_read_the_streaming_assets_and_play_hides_the_banner()
 	{
 		using (var fe = new FrontEnd())
 		{
@@ -222,7 +222,7 @@ public class FrontEndJobTests
 	}
 
 	[Fact]
-	public void J4_info_pages_advance_on_their_timer_with_the_version_then_credits_and_back()
+	public void info_pages_advance_on_their_timer_with_the_version_then_credits_and_back()
 	{
 		using (var fe = new FrontEnd())
 		{
@@ -245,7 +245,7 @@ public class FrontEndJobTests
 	}
 
 	[Fact]
-	public void J5_quit_popup_no_closes_yes_quits_and_news_popup_opens_the_servers_link()
+	public void quit_popup_no_closes_yes_quits_and_news_popup_opens_the_servers_link()
 	{
 		using (var fe = new FrontEnd())
 		{
@@ -269,7 +269,7 @@ public class FrontEndJobTests
 	}
 
 	[Fact]
-	public void J7_back_from_a_level_shows_the_rectangle_ad_then_SKIP_shows_banner_and_menu()
+	public void back_from_a_level_shows_the_rectangle_ad_then_SKIP_shows_banner_and_menu()
 	{
 		using (var fe = new FrontEnd())
 		{
@@ -289,7 +289,7 @@ public class FrontEndJobTests
 	}
 
 	[Fact]
-	public void J19_OpenFeint_screen_initialises_then_dashboard_score_and_achievement_reach_the_service()
+	public void OpenFeint_screen_initialises_then_dashboard_score_and_achievement_reach_the_service()
 	{
 		using (var fe = new FrontEnd())
 		{
@@ -304,7 +304,7 @@ public class FrontEndJobTests
 	}
 
 	[Fact]
-	public void J20_Mobclix_test_screen_and_plugin_calls_reach_the_ad_service()
+	public void Mobclix_test_screen_and_plugin_calls_reach_the_ad_service()
 	{
 		using (var fe = new FrontEnd())
 		{
@@ -327,11 +327,11 @@ public class FrontEndJobTests
 	}
 }
 
-/// <summary>J6 and the news reply rules, through the first settings save (toggle2) against the server stand-in.</summary>
+/// <summary>The news download and its reply rules, through the first settings save (toggle2) against the server stand-in.</summary>
 public class NewsReplyTests
 {
 	[Fact]
-	public void J6_text_bar_link_reply_GETs_with_gid_v_pf_l_shows_the_text_and_caches_text_and_link()
+	public void text_bar_link_reply_GETs_with_gid_v_pf_l_shows_the_text_and_caches_text_and_link()
 	{
 		using (var fe = new FrontEnd("Hello racers|http://127.0.0.1/promo"))
 		{

@@ -1,4 +1,4 @@
-// Tests of the race jobs J9-J17, run as a user runs them: the example's track scene booted through Host, typed commands.
+// Tests of the race jobs (track loading to the in-race screens and scene behaviours), run as a user runs them: the example's track scene booted through Host, typed commands.
 // Times are the race clock (TrackRacer.myTimeSinceLevelLoad); the demo chart (notes/data.md) is met at about T+10.1 s.
 using System;
 using System.IO;
@@ -18,6 +18,7 @@ static class Race
 		GameController.Reset();
 		TrackRacer.myTimeSinceLevelLoad = 0f;
 		TrackRacer.finishedLevel = false;
+		HUDScreenController.Score = 0;
 		Host = new Host { Platform = platform, Generation = generation, Scene = scene, PrefsFile = null, Out = TextWriter.Null };
 		Host.Boot();
 		UnityEngine.Random.seed = 7;
@@ -94,7 +95,7 @@ static class Race
 public class RaceJobTests
 {
 	[Fact]
-	public void J9_track_loads_in_the_editor_on_an_iPad_and_stops_on_a_missing_bundle()
+	public void track_loads_in_the_editor_on_an_iPad_and_stops_on_a_missing_bundle()
 	{
 		Race.Boot();
 		Race.Frames(1);
@@ -126,7 +127,7 @@ public class RaceJobTests
 	}
 
 	[Fact]
-	public void J10_race_countdown_hits_misses_rings_and_finish_line()
+	public void race_countdown_hits_misses_rings_and_finish_line()
 	{
 		Race.Boot(difficulty: "Medium");
 		Race.RunTo(1f);
@@ -171,7 +172,7 @@ public class RaceJobTests
 	// Chart: T9 n31 selects billboard 0, T9.5 n58 fades it in, T13 n57 switches it off; T19 n32 selects billboard 1,
 	// T19.5 n60 slides it in from the left, T25.8 n61 slides it out. Music time = race time - 8.3.
 	[Fact]
-	public void J10_billboards_are_switched_faded_and_slid_by_their_events()
+	public void billboards_are_switched_faded_and_slid_by_their_events()
 	{
 		Race.Boot();
 		Race.RunTo(17.5f);
@@ -210,7 +211,7 @@ public class RaceJobTests
 	}
 
 	[Fact]
-	public void J11_HUD_counts_the_score_up_shows_the_multiplier_pauses_and_ends_on_the_stats_screen()
+	public void HUD_counts_the_score_up_shows_the_multiplier_pauses_and_ends_on_the_stats_screen()
 	{
 		Race.Boot(difficulty: "Medium");
 		Race.RunUntil(() => HUDScreenController.Score > 0);
@@ -244,7 +245,7 @@ public class RaceJobTests
 	}
 
 	[Fact]
-	public void J11_game_over_states_keep_their_result_and_load_level_0()
+	public void game_over_states_keep_their_result_and_load_level_0()
 	{
 		foreach (int state in new[] { 1, 2, 3 })
 		{
@@ -263,7 +264,7 @@ public class RaceJobTests
 	}
 
 	[Fact]
-	public void J12_pause_screen_resumes_sets_the_sliders_and_quits_after_confirming()
+	public void pause_screen_resumes_sets_the_sliders_and_quits_after_confirming()
 	{
 		Race.Boot(difficulty: "Medium");
 		Race.RunTo(10f);
@@ -322,7 +323,7 @@ public class RaceJobTests
 	}
 
 	[Fact]
-	public void J13_stats_screen_counts_up_saves_the_high_score_and_continues_to_the_front_end()
+	public void stats_screen_counts_up_saves_the_high_score_and_continues_to_the_front_end()
 	{
 		Race.Boot(difficulty: "Medium");
 		PlayerPrefs.SetString("TrackID", "2");
@@ -369,7 +370,7 @@ public class RaceJobTests
 	}
 
 	[Fact]
-	public void J14_loading_screen_loads_its_level_with_a_tip_and_a_progress_bar()
+	public void loading_screen_loads_its_level_with_a_tip_and_a_progress_bar()
 	{
 		Race.Boot("iphone");
 		var nav = new ALNavigationController(null, new Root());
@@ -396,7 +397,7 @@ public class RaceJobTests
 	}
 
 	[Fact]
-	public void J15_tap_to_calibrate_moves_the_calibration_by_the_averaged_tilt()
+	public void tap_to_calibrate_moves_the_calibration_by_the_averaged_tilt()
 	{
 		GameController.calibrationX = GameController.calibrationY = 0f;
 		try
@@ -435,7 +436,7 @@ public class RaceJobTests
 	}
 
 	[Fact]
-	public void J16_a_new_multiplier_brings_chevrons_sparks_and_fireworks_until_it_drops_to_0()
+	public void a_new_multiplier_brings_chevrons_sparks_and_fireworks_until_it_drops_to_0()
 	{
 		Race.Boot(difficulty: "Medium");	// the editor emulates an iPhone 3GS: advanced
 		var seen = new System.Collections.Generic.HashSet<Transform>();
@@ -477,7 +478,7 @@ public class RaceJobTests
 	}
 
 	[Fact]
-	public void J17_scene_behaviours_pulse_face_lock_emit_late_destruct_rotate_and_fly()
+	public void scene_behaviours_pulse_face_lock_emit_late_destruct_rotate_and_fly()
 	{
 		Race.Boot();
 		Race.RunTo(1f);
