@@ -1,4 +1,4 @@
-// Rules of the AL toolkit (002_part/src): hit testing, buttons, sliders, keyboard, alerts, navigation, resource counts.
+// Rules of the AL toolkit: hit testing, buttons, sliders, keyboard, alerts, navigation, resource counts.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
