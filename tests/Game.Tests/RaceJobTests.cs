@@ -1,5 +1,5 @@
 // Tests of the race jobs (track loading to the in-race screens and scene behaviours), run as a user runs them: the example's track scene booted through Host, typed commands.
-// Times are the race clock (TrackRacer.myTimeSinceLevelLoad); the demo chart (notes/data.md) is met at about T+10.1 s.
+// Times are the race clock (TrackRacer.myTimeSinceLevelLoad); the demo chart (Assets/_Tracks/Track2/midiData.txt) is met at about T+10.1 s.
 using System;
 using System.IO;
 using System.IO.Compression;
